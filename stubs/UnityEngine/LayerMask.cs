@@ -1,0 +1,29 @@
+// Stand-in for Unity's LayerMask (UnityEngine): layer names, the built-in ones and those the host sets.
+namespace UnityEngine
+{
+    public struct LayerMask
+    {
+        internal static readonly string[] names = new string[32];
+
+        public int value { get; set; }
+
+        public static implicit operator int(LayerMask mask) { return mask.value; }
+        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
+
+        public static int NameToLayer(string layerName) { return System.Array.IndexOf(names, layerName); }
+
+        public static string LayerToName(int layer) { return names[layer] ?? ""; }
+
+        internal static void Reset()
+        {
+            System.Array.Clear(names, 0, names.Length);
+            names[0] = "Default";
+            names[1] = "TransparentFX";
+            names[2] = "Ignore Raycast";
+            names[4] = "Water";
+            names[5] = "UI";
+        }
+
+        static LayerMask() { Reset(); }
+    }
+}

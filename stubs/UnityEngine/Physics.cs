@@ -1,0 +1,150 @@
+// Stand-in for Unity's physics queries and colliders (UnityEngine): rays hit colliders by their world bounds; triggers by overlapping bounds.
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public abstract class Collider : Component
+    {
+        public bool enabled { get; set; } = true;
+        public bool isTrigger { get; set; }
+        public abstract Bounds bounds { get; }
+        internal bool Usable { get { return enabled && !destroyed && gameObject.activeInHierarchy; } }
+
+        /// <summary>The world bounds of a local box, through this object's transform.</summary>
+        internal Bounds WorldBox(Vector3 center, Vector3 size)
+        {
+            var half = size * 0.5f;
+            var box = new Bounds(transform.TransformPoint(center), Vector3.zero);
+            for (int i = 0; i < 8; i++)
+            {
+                var corner = new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
+                box.Encapsulate(transform.TransformPoint(center + corner));
+            }
+            return box;
+        }
+    }
+
+    public class BoxCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public Vector3 size { get; set; } = Vector3.one;
+        public override Bounds bounds { get { return WorldBox(center, size); } }
+    }
+
+    public class SphereCollider : Collider
+    {
+        public Vector3 center { get; set; }
+        public float radius { get; set; } = 0.5f;
+
+        public override Bounds bounds
+        {
+            get
+            {
+                var scale = transform.lossyScale;
+                float largest = Mathf.Max(Mathf.Abs(scale.x), Mathf.Max(Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
+                return new Bounds(transform.TransformPoint(center), Vector3.one * (2f * radius * largest));
+            }
+        }
+    }
+
+    public struct RaycastHit
+    {
+        public Collider collider { get; internal set; }
+        public Vector3 point { get; internal set; }
+        public Vector3 normal { get; internal set; }
+        public float distance { get; internal set; }
+        public Transform transform { get { return collider == null ? null : collider.transform; } }
+    }
+
+    public static class Physics
+    {
+        public const int IgnoreRaycastLayer = 1 << 2;
+        public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
+        public const int AllLayers = ~0;
+
+        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            var hits = RaycastAll(ray, maxDistance, layerMask);
+            hitInfo = hits.FirstOrDefault();
+            return hits.Length > 0;
+        }
+
+        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            RaycastHit hit;
+            return Raycast(ray, out hit, maxDistance, layerMask);
+        }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
+        }
+
+        public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            return RaycastAll(new Ray(origin, direction), maxDistance, layerMask);
+        }
+
+        /// <summary>Every enabled collider of an active object in the mask whose bounds the ray enters, nearest first.</summary>
+        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
+        {
+            var hits = new List<RaycastHit>();
+            foreach (var collider in Colliders())
+            {
+                if ((layerMask & (1 << collider.gameObject.layer)) == 0) { continue; }
+                var box = collider.bounds;
+                float distance;
+                // A ray that starts inside a box does not hit it.
+                if (!box.IntersectRay(ray, out distance) || distance < 0f || distance > maxDistance) { continue; }
+                var point = ray.GetPoint(distance);
+                hits.Add(new RaycastHit { collider = collider, distance = distance, point = point, normal = Normal(box, point) });
+            }
+            return hits.OrderBy(h => h.distance).ToArray();
+        }
+
+        static Vector3 Normal(Bounds box, Vector3 point)
+        {
+            var local = point - box.center;
+            var e = box.extents;
+            float x = e.x == 0f ? 0f : Mathf.Abs(local.x / e.x), y = e.y == 0f ? 0f : Mathf.Abs(local.y / e.y), z = e.z == 0f ? 0f : Mathf.Abs(local.z / e.z);
+            if (x >= y && x >= z) { return new Vector3(Mathf.Sign(local.x), 0f, 0f); }
+            if (y >= z) { return new Vector3(0f, Mathf.Sign(local.y), 0f); }
+            return new Vector3(0f, 0f, Mathf.Sign(local.z));
+        }
+
+        internal static List<Collider> Colliders()
+        {
+            return Runtime.SceneObjects().SelectMany(go => go.components).OfType<Collider>().Where(c => c.Usable).ToList();
+        }
+
+        static readonly HashSet<KeyValuePair<Collider, Collider>> touching = new HashSet<KeyValuePair<Collider, Collider>>();
+
+        /// <summary>After each fixed step: OnTriggerEnter/Exit on both sides when bounds start or stop overlapping a trigger.</summary>
+        internal static void UpdateTriggers()
+        {
+            var colliders = Colliders();
+            var now = new HashSet<KeyValuePair<Collider, Collider>>();
+            foreach (var trigger in colliders.Where(c => c.isTrigger))
+            {
+                foreach (var other in colliders)
+                {
+                    if (other.gameObject == trigger.gameObject || !trigger.bounds.Intersects(other.bounds)) { continue; }
+                    now.Add(new KeyValuePair<Collider, Collider>(trigger, other));
+                }
+            }
+            foreach (var pair in now.Where(p => !touching.Contains(p)).ToList()) { Notify("OnTriggerEnter", pair); }
+            foreach (var pair in touching.Where(p => !now.Contains(p)).ToList()) { Notify("OnTriggerExit", pair); }
+            touching.Clear();
+            touching.UnionWith(now);
+        }
+
+        static void Notify(string message, KeyValuePair<Collider, Collider> pair)
+        {
+            if (pair.Key) { pair.Key.gameObject.SendMessage(message, pair.Value, SendMessageOptions.DontRequireReceiver); }
+            if (pair.Value) { pair.Value.gameObject.SendMessage(message, pair.Key, SendMessageOptions.DontRequireReceiver); }
+        }
+
+        internal static void Reset() { touching.Clear(); }
+    }
+}
