@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public static class Host
+    public static partial class Host
     {
         /// <summary>Builds objects as a scene load does: Awake and OnEnable run once every object and field is in place.</summary>
         public static void LoadScene(Action build)
