@@ -1,4 +1,4 @@
-// Stand-in for the Cardboard SDK's Cardboard, StereoController, CardboardHead and CardboardEye: the device is not rebuilt; the host sets the head's pose.
+// Stand-in for the Cardboard SDK's Cardboard, CardboardController, CardboardHead and CardboardEye: the device is not rebuilt; the host sets the head's pose.
 using UnityEngine;
 
 /// <summary>The scene's Cardboard object.</summary>
@@ -14,11 +14,11 @@ public class Cardboard : MonoBehaviour
     }
 
     /// <summary>The scene's stereo rig controller, or null.</summary>
-    public static StereoController Controller { get { return FindObjectOfType<StereoController>(); } }
+    public static CardboardController Controller { get { return FindObjectOfType<CardboardController>(); } }
 }
 
 /// <summary>The stereo rig: the scene's head and eyes.</summary>
-public class StereoController : MonoBehaviour
+public class CardboardController : MonoBehaviour
 {
     public CardboardHead Head { get { return FindObjectOfType<CardboardHead>(); } }
     public CardboardEye[] Eyes { get { return FindObjectsOfType<CardboardEye>(); } }
