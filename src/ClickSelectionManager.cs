@@ -1,4 +1,5 @@
 using ScriptingLibrary;
+using CommonDelegates = ScriptingLibrary.CommonDelegates;
 
 using System.Linq;
 

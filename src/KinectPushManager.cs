@@ -1,5 +1,4 @@
 using UnityEngine;
-using Windows.Kinect;
 
 using ScriptingLibrary;
 

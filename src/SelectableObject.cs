@@ -3,6 +3,7 @@ using System.Collections;
 using System.Linq;
 using ScriptingLibrary;
 using UnityEngine;
+using CommonDelegates = ScriptingLibrary.CommonDelegates;
 
 /// <summary>
 /// The collider is used for raycasts, for bounds visibility when there is no Renderer, and for

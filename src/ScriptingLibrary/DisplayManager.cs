@@ -1,6 +1,5 @@
 using UnityEngine;
 using ScriptingLibrary;
-using UnityEngine.VR;
 
 namespace ScriptingLibrary {
 	public class DisplayManager {

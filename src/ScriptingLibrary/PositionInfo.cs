@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using UnityEngine;
-using Windows.Kinect;
 
 namespace ScriptingLibrary {
     /// <summary>

@@ -51,7 +51,7 @@ namespace ScriptingLibrary
         }
         public override int GetHashCode()
         {
-            return new Tuple<int, int>(Width, Height).GetHashCode();
+            return new System.Tuple<int, int>(Width, Height).GetHashCode();
         }
 
         /// <summary>

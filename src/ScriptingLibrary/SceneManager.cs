@@ -189,7 +189,7 @@ namespace ScriptingLibrary
                 return;
             }
 
-            LoadSceneAsync(Scene, null, delegate { Singleton<ScreenFadeManager>.Instance.FadeIn(delegate { isAllowingSceneTransition = true; }); }, delegate(bool isSuccess) { Singleton<ScreenFadeManager>.Instance.FadeOut(); }, isUnsubscribingMinigame);
+            LoadSceneAsync(Scene, null, delegate { Singleton<ScreenFadeManager>.Instance.FadeIn(delegate { isAllowingSceneTransition = true; }); }, delegate(bool isSuccess) { Singleton<ScreenFadeManager>.Instance.FadeOut(null); }, isUnsubscribingMinigame);
         }
 
         public void LoadSceneWithFade(Scenes Scene, int SceneIndex, bool isUnsubscribingMinigame = true)

@@ -85,7 +85,7 @@ namespace ScriptingLibrary
             this.z = z;
         }
 
-        public Vector2 ToVector3()
+        public Vector3 ToVector3()
         {
             return new Vector3(x, y, z);
         }

@@ -10,12 +10,6 @@ namespace ScriptingLibrary.Events {
     //- All exposed Events must be tagged with the [Serializable] attribute in order for the object to be properly deserialized in the Unity Inspector
     //- Note: Your methods need to implement the correct parameters of the Event, otherwise it will not be capable of copying
 
-    //- This is a mandatory feature to synchronize your events instance with the Unity Inspector's subscriptions
-    internal struct RawSubscriberInfo {
-        public object Target;
-        public MethodInfo Method;
-    }
-
     /// <summary>
     /// Inspector handlers reach callers only as copies on RuntimeEvent; RaiseEvent never invokes
     /// the UnityEvent list itself.

@@ -8,7 +8,7 @@ namespace ScriptingLibrary.IO {
 	/// Describes where a data file lives: an optional root location, then the nested
 	/// developer/project folders, then DirectoryName, then FileName.
 	/// </summary>
-	[Serializable()]
+	[Serializable(), ProtoContract()]
 	public struct SerializeToFileInfo {
 
 		[SerializeField()]
@@ -67,7 +67,7 @@ namespace ScriptingLibrary.IO {
 		public string SaveFolder { get { return Path.GetDirectoryName(AbsoluteFilepath); } }
 		/// <summary>
 		/// GetDirectory puts a separator after the location and the directory name, so FileName is
-		/// appended directly. With location None, no nesting and DirectoryName "Saves", "a.dat"
+		/// appended directly. With location Absolute, no nesting and DirectoryName "Saves", "a.dat"
 		/// gives "Saves" + separator + "a.dat".
 		/// </summary>
 		public string AbsoluteFilepath { get { return GetDirectory() + FileName; } }
@@ -77,8 +77,8 @@ namespace ScriptingLibrary.IO {
 		private string GetDirectory() {
 			string Output;
 
-			// None adds no root, which leaves the path relative.
-			Output = (DirectoryLocation == DirectoryLocations.None ? string.Empty : FileUtility.GetFolderPath(this.DirectoryLocation) + Path.DirectorySeparatorChar);
+			// Absolute adds no root, which leaves the path relative.
+			Output = (DirectoryLocation == DirectoryLocations.Absolute ? string.Empty : FileUtility.GetFolderPath(this.DirectoryLocation) + Path.DirectorySeparatorChar);
 
 			Output += FileUtility.GetDirectory(NestedWithin);
 
@@ -94,7 +94,7 @@ namespace ScriptingLibrary.IO {
 		private static string GetFilepathDisplay(string FileName, string DirectoryName, DirectoryLocations DirectoryLocation, NestedDirectories NestedWithin) {
 			string NewPath;
 
-			NewPath = (DirectoryLocation == DirectoryLocations.None ? string.Empty : FileUtility.GetFolderPath(DirectoryLocation) + Path.DirectorySeparatorChar);
+			NewPath = (DirectoryLocation == DirectoryLocations.Absolute ? string.Empty : FileUtility.GetFolderPath(DirectoryLocation) + Path.DirectorySeparatorChar);
 
 			NewPath += FileUtility.GetDirectory(NestedWithin);
 
