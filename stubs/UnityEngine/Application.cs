@@ -27,7 +27,7 @@ namespace UnityEngine
         public int priority { get; set; }
     }
 
-    public static class Application
+    public static partial class Application
     {
         static string _persistentDataPath;
         internal static readonly Dictionary<int, Action> levels = new Dictionary<int, Action>();

@@ -62,6 +62,7 @@ namespace UnityEngine
             LayerMask.Reset();
             Physics.Reset();
             Resources.Reset();
+            Runtime.ResetRendering();
             Application.levels.Clear();
             Application.loads.Clear();
             Application.quitRequested = false;
