@@ -80,9 +80,31 @@ namespace UnityEngine
             }
             var component = (Component)Activator.CreateInstance(componentType, true);
             component.m_GameObject = this;
+            if (component is Transform) { ReplaceTransform((Transform)component); return component; }
             components.Add(component);
             Runtime.Refresh(component);
             return component;
+        }
+
+        /// <summary>A RectTransform takes the plain Transform's place: same parent, sibling index, children and local position, rotation and scale.</summary>
+        void ReplaceTransform(Transform replacement)
+        {
+            var old = _transform;
+            var parent = old.parent;
+            int index = old.GetSiblingIndex();
+            replacement.localPosition = old.localPosition;
+            replacement.localRotation = old.localRotation;
+            replacement.localScale = old.localScale;
+            components[components.IndexOf(old)] = replacement;
+            _transform = replacement;
+            if (parent != null)
+            {
+                parent.children.Remove(old);
+                replacement.SetParent(parent, false);
+                replacement.SetSiblingIndex(index);
+            }
+            foreach (var child in old.children.ToArray()) { child.SetParent(replacement, false); }
+            old.destroyed = true;
         }
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }

@@ -295,7 +295,13 @@ namespace UnityEngine
 
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<Object, Object> map)
         {
-            var go = new GameObject(source.name) { layer = source.layer, tag = source.tag, isStatic = source.isStatic };
+            var kind = source.transform.GetType();
+            var go = new GameObject(source.name, kind == typeof(Transform) ? new Type[0] : new[] { kind }) { layer = source.layer, tag = source.tag, isStatic = source.isStatic };
+            // A RectTransform's own values (size, pivot) come across as they are.
+            for (var t = kind; t != typeof(Transform); t = t.BaseType)
+            {
+                foreach (var field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) { field.SetValue(go.transform, field.GetValue(source.transform)); }
+            }
             map[source] = go;
             map[source.transform] = go.transform;
             if (parent != null) { go.transform.SetParent(parent, false); }
