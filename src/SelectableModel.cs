@@ -388,6 +388,7 @@ public class SelectableModel : Collectable
         transform.parent = initialParent;
         GetComponent<SelectableObjectMobile>().isSelectable = true;
         GameManager.instance.collectableManager.UpdateCollectables();
+        GameManager.instance.eventManager.StartRoom();
 
         GameManager.instance.audioManager.PlayMusic(AudioManager.MusicClipNameType.Main, 1.0f, 0.0f, 1.0f, false);
 

@@ -169,6 +169,7 @@ public class TourManager : MonoBehaviour
         trans.gameObject.layer = invisiblePlanetLayer;
       }
       GameManager.instance.collectableManager.UpdateCollectables();
+      GameManager.instance.eventManager.StartRoom();
     }
     );
   }
