@@ -32,10 +32,11 @@ namespace ScriptingLibrary
                     // A null field value stays null instead of throwing on Clone().
                     NewFields[Idx].SetValue(newInstance, clone != null ? clone.Clone() : null);
                 }
-                //If it doesn't, then direct assign (value type or reference type that doesn't implement ICloneable)
+                //If it doesn't, then direct assign (value type or reference type that doesn't implement ICloneable); a list or dictionary gets its own copy to fill below
                 else
                 {
-                    NewFields[Idx].SetValue(newInstance, field.GetValue(this));
+                    object value = field.GetValue(this);
+                    NewFields[Idx].SetValue(newInstance, value is IList || value is IDictionary ? Activator.CreateInstance(value.GetType(), value) : value);
                 }
                 t = field.FieldType.GetInterface(typeof(IEnumerable).ToString(), true);
                 if (t != null)
@@ -49,10 +50,9 @@ namespace ScriptingLibrary
                     if (enums == null) { }
                     else if (TList != null)
                     {
-                        // The list in the copy is the one just assigned above: the original
-                        // reference unless the field's own Clone() produced a new list. Items are
-                        // replaced in place by index, so the list must already hold as many items
-                        // as the source.
+                        // The list in the copy is the one just assigned above, its own copy or
+                        // clone. Items are replaced in place by index, so the list must already
+                        // hold as many items as the source.
                         IList listNew = (IList)NewFields[Idx].GetValue(newInstance);
                         foreach (object Obj in enums)
                         {
