@@ -40,11 +40,11 @@ public class HoverManager : MonoBehaviour
     // Scale grows with distance so the cursor keeps a similar apparent size.
     hoverCanvasTransform.localScale = hoverCanvasScale * dist * scaleRatio;
 
-    hoverSelector.ReceiveHover(true);
+    hoverSelector.ReceiveHover(true, null);
   }
 
   private void HoverExit()
   {
-    hoverSelector.ReceiveHover(false);
+    hoverSelector.ReceiveHover(false, null);
   }
 }
