@@ -111,7 +111,7 @@ public class RoomScene
 
     static AudioClip NewClip(string name, float seconds) { return AudioClip.Create(name, (int)(44100 * seconds), 2, 44100, false); }
 
-    static Object BuildFailurePrefab()
+    static UnityEngine.Object BuildFailurePrefab()
     {
         var root = new GameObject("FailurePrefab", typeof(Canvas));
         var blocker = Add("Screen Blocker", root.transform, Vector3.zero, typeof(CanvasGroup), typeof(UIFadeGroup));
@@ -200,14 +200,14 @@ public class RoomScene
         // Each flight ends on the floor two units short of its object, on the side facing the room.
         tours.tourPaths.paths = planets.Values.Select(p =>
         {
-            Vector3 toRoom = -new Vector3(p.transform.position.x, 0f, p.transform.position.z).normalized;
-            Vector3 end = new Vector3(p.transform.position.x, 0f, p.transform.position.z) + toRoom * 2f;
+            Vector3 ground = new Vector3(p.transform.position.x, 0f, p.transform.position.z);
+            Vector3 end = ground - ground.normalized * 2f;
             return new MovePath.Path { points = new[] { Add(p.name + " Path End", managers.transform, end).transform } };
         }).ToArray();
 
         var collectables = game.collectableManager;
-        collectables.roomCollectables = planets.Values.Cast<Collectable>()
-            .Concat(game.environment.GetComponentsInChildren<SelectableModel>()).ToArray();
+        // The flag model has no info panel to count, so only the planets and the first model are room collectables.
+        collectables.roomCollectables = planets.Values.Cast<Collectable>().Concat(new[] { GameObject.Find("Model").GetComponent<SelectableModel>() }).ToArray();
         collectables.infographicCollectableParents = panels.ToArray();
     }
 
@@ -293,9 +293,10 @@ public class RoomScene
         {
             var panel = Add(name + " Info", root.transform, new Vector3(0f, 0.8f, 0f), typeof(CanvasGroup));
             model.infographicParent = panel;
-            for (int i = 1; i <= 2; i++) { AddIcon(name + " Info " + i, panel.transform, new Vector3(i == 1 ? -0.3f : 0.3f, 0f, 0f)); }
+            // Stacked over the model, since the viewed model keeps itself straight ahead of the head.
+            for (int i = 1; i <= 2; i++) { AddIcon(name + " Info " + i, panel.transform, new Vector3(0f, 0.3f * (i - 1), 0f)); }
             // The view icon fades in with distance from the head, above the model and out of the gaze.
-            var icon = Add("View Icon", root.transform, new Vector3(0f, 1.4f, 0f), typeof(CanvasGroup), typeof(BoxCollider));
+            var icon = Add("View Icon", root.transform, new Vector3(0f, 1.6f, 0f), typeof(CanvasGroup), typeof(BoxCollider));
             icon.GetComponent<BoxCollider>().size = new Vector3(0.2f, 0.2f, 0.05f);
             icon.AddComponent<SelectableObject>().ChecksFor = SelectableObject.CheckTypes.Distance;
             var view = icon.AddComponent<ViewIconDisplay>();
