@@ -55,15 +55,13 @@ namespace SharedCode
         {
             Transform head = Camera.main.transform;
             lastHit = new RaycastHit();
-            // Nearest first; an object set unselectable lets the gaze through to what is behind it.
+            // RaycastAll gives its hits in no set order, so the nearest is kept. An object set
+            // unselectable lets the gaze through to what is behind it, as a disabled collider would.
             foreach (RaycastHit hit in Physics.RaycastAll(head.position, head.forward))
             {
                 SelectableObjectMobile selectable = hit.transform.GetComponent<SelectableObjectMobile>();
-                if (selectable == null || selectable.isSelectable)
-                {
+                if ((selectable == null || selectable.isSelectable) && (lastHit.collider == null || hit.distance < lastHit.distance))
                     lastHit = hit;
-                    break;
-                }
             }
 
             if (!ReferenceEquals(lastHit.transform, lookedAt))
