@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public class AudioSource : Behaviour
     {
-        bool started;
+        bool playing;
         float startTime;
         float startPosition;
 
@@ -20,14 +20,14 @@ namespace UnityEngine
         float Elapsed { get { return startPosition + Time.time - startTime; } }
 
         /// <summary>True from Play until the clip's length has passed in game time; a looping clip plays until Stop.</summary>
-        public bool isPlaying { get { return started && clip != null && (loop || Elapsed < clip.length); } }
+        public bool isPlaying { get { return playing && clip != null && (loop || Elapsed < clip.length); } }
 
         /// <summary>The playback position in seconds; set before Play to start part way in.</summary>
         public float time
         {
             get
             {
-                if (!started) { return startPosition; }
+                if (!playing) { return startPosition; }
                 if (!isPlaying) { return 0f; }
                 return loop && clip.length > 0f ? Elapsed % clip.length : Elapsed;
             }
@@ -47,15 +47,15 @@ namespace UnityEngine
                 Debug.LogWarning("Can not play a disabled audio source");
                 return;
             }
-            if (started) { startPosition = 0f; }
-            started = true;
+            if (playing) { startPosition = 0f; }
+            playing = true;
             startTime = Time.time;
             Console.WriteLine("Sound: " + clip.name + " at volume " + volume + (loop ? ", looping" : ""));
         }
 
         public void Stop()
         {
-            started = false;
+            playing = false;
             startPosition = 0f;
         }
     }

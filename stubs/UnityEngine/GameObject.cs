@@ -13,7 +13,6 @@ namespace UnityEngine
         internal readonly List<Component> components = new List<Component>();
         internal bool inScene;
         internal bool keptOnLoad;
-        internal bool activeCached;
         bool _activeSelf = true;
         Transform _transform;
 
