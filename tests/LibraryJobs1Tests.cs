@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using ScriptingLibrary;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
@@ -32,6 +33,14 @@ public class LibraryJobs1Tests : EngineTest
         addFade(go);
         go.AddComponent<Persistent>();
         return scenes;
+    }
+
+    /// <summary>A key pressed for one frame of a 30 fps run.</summary>
+    static void Press(KeyCode key)
+    {
+        Host.SetKey(key, true);
+        Host.Step(1f / 30f);
+        Host.SetKey(key, false);
     }
 
     static SingleInstance Prefab(string id)
@@ -128,5 +137,116 @@ public class LibraryJobs1Tests : EngineTest
         Assert.False(Host.quitRequested);
         scenes.ExitGame();
         Assert.True(Host.quitRequested);
+    }
+
+    [Fact]
+    public void PauseManager_FastForwardKeyEasesTimeScaleUpAndBack_AndLosingFocusPauses()
+    {
+        var pause = Singleton<PauseManager>.Instance;
+        Host.SetKey(KeyCode.Backslash, true);
+        Host.Step();
+        Assert.InRange(Time.timeScale, 1.001f, 1.5f);
+        Host.Run(0.5f);
+        Assert.Equal(pause.FastForwardSpeed, Time.timeScale);
+        Host.SetKey(KeyCode.Backslash, false);
+        Host.Step();
+        Assert.InRange(Time.timeScale, 1.5f, 2.999f);
+        Host.Run(0.5f);
+        Assert.Equal(1f, Time.timeScale);
+
+        Host.SetFocus(false);
+        Host.Run(0.6f);
+        Assert.True(pause.isPaused);
+        Assert.Equal(0f, Time.timeScale);
+        Host.SetFocus(true);
+        Host.Run(0.6f);
+        Assert.Equal(1f, Time.timeScale);
+    }
+
+    [Fact]
+    public void ResolutionManager_SetsAResolutionThatRevertsUnlessApplied_GoesFullscreen_AndRaisesScreenChangeEvent()
+    {
+        var resolution = Singleton<ResolutionManager>.Instance;
+        resolution.RevertAutomaticTime = 1f;
+        Host.Step();
+        var changes = new List<string>();
+        resolution.ScreenChangeEvent += (now, before) => changes.Add(new ResolutionInfo(now.Dimensions) + (now.isFullscreen ? " full" : ""));
+
+        resolution.SetResolution(new Resolution { width = 1024, height = 768 }, true);
+        Host.Run(0.5f);
+        Assert.True(Screen.width == 1024 && resolution.isAwaitingAutoRevert);
+        Host.Run(0.6f);
+        Assert.Equal(1280, Screen.width);
+        resolution.SetResolution(new Resolution { width = 1600, height = 900 }, true)(true);
+        Host.Run(1.5f);
+        Assert.Equal("1600 x 900", resolution.Resolutions[resolution.ResolutionIndex].ToString());
+        resolution.SetFullscreen(true);
+        Host.Step();
+        Assert.Equal(new[] { "1024 x 768", "1280 x 720", "1600 x 900", "1600 x 900 full" }, changes);
+    }
+
+    [Fact]
+    public void AspectRatioManager_RaisesItsChange_AndTransformByAspectRatioAndAnimateScaleByAspectRatioFollowTheAspect()
+    {
+        var manager = Singleton<AspectRatioManager>.Instance;
+        TransformByAspectRatio logo = null;
+        AnimateScaleByAspectRatio badge = null;
+        Host.LoadScene(() =>
+        {
+            logo = new GameObject("Logo").AddComponent<TransformByAspectRatio>();
+            logo.Aspect16by9 = new TransformByAspectRatio.TransformByAspect { LocalPosition = Vector3.right, LocalScale = 2f * Vector3.one };
+            logo.Aspect4by3 = new TransformByAspectRatio.TransformByAspect { LocalPosition = Vector3.up };
+            logo.Aspect16by10 = logo.Aspect5by4 = new TransformByAspectRatio.TransformByAspect();
+            badge = new GameObject("Badge").AddComponent<AnimateScaleByAspectRatio>();
+            badge.Aspect16by9 = new AnimateScaleByAspectRatio.ScaleByAspect { ScaleStart = Vector3.one, ScaleGoal = 2f * Vector3.one };
+            badge.Aspect4by3 = new AnimateScaleByAspectRatio.ScaleByAspect { ScaleGoal = 3f * Vector3.one };
+            badge.Aspect16by10 = badge.Aspect5by4 = new AnimateScaleByAspectRatio.ScaleByAspect();
+            badge.AnimationTime = 1f;
+        });
+        var changes = new List<string>();
+        manager.AspectRatioChangeEvent += (now, before) => changes.Add(before + " > " + now);
+        Host.Step();
+        Assert.True(logo.transform.localPosition == Vector3.right && badge.transform.localScale == Vector3.one);
+
+        Screen.SetResolution(1280, 1024, false);
+        Host.Step();
+        Assert.Equal(AspectRatioManager.AspectRatios.Aspect5by4, manager.GetAspectRatio());
+        Assert.Equal(new[] { "Aspect16by9 > Aspect5by4" }, changes);
+        Assert.True(logo.transform.localPosition == Vector3.up && logo.transform.localScale == 2f * Vector3.one);
+        badge.Activate();
+        Host.Run(0.5f);
+        Assert.Equal(2f, badge.transform.localScale.x, 2);
+        Host.Run(0.6f);
+        Assert.Equal(3f * Vector3.one, badge.transform.localScale);
+    }
+
+    [Fact]
+    public void DisplayFPS_ToggledByItsKey_ShowsTheRateInDisplayFPSUIsTextAndOnDisplayFPSOnGUI()
+    {
+        DisplayFPSUI display = null;
+        Host.LoadScene(() =>
+        {
+            display = new GameObject("FPS").AddComponent<DisplayFPSUI>();
+            display.FPSText = new GameObject("FPS Text", typeof(Text)).AddComponent<UIFadeGroup>();
+            display.FPSText.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+        });
+        Host.Run(1f);
+        Press(KeyCode.F);
+        Host.Run(1f, 1f / 30f);
+        Assert.Equal(UIFadeGroup.FadeStates.On, display.FPSText.FadeState);
+        Assert.Equal("<b><size=13>30</size></b> <size=10>FPS</size>", display.FPSText.text.text);
+        Assert.Equal(Color.green, display.FPSText.text.color);
+        Press(KeyCode.F);
+        Host.Run(0.5f, 1f / 30f);
+        Assert.Equal(UIFadeGroup.FadeStates.Off, display.FPSText.FadeState);
+
+        Object.Destroy(display.gameObject);
+        Host.Step(1f / 30f);
+        new GameObject("FPS").AddComponent<DisplayFPSOnGUI>();
+        GUI.color = Color.blue;
+        Host.Run(1f, 1f / 30f);
+        Assert.Equal(Color.blue, GUI.color);
+        Press(KeyCode.F1);
+        Assert.Equal(Color.green, GUI.color);
     }
 }
