@@ -43,6 +43,11 @@ public class LibraryJobs1Tests : EngineTest
         Host.SetKey(key, false);
     }
 
+    static void Near(Color expected, Color actual)
+    {
+        Assert.Equal(new[] { expected.r, expected.g, expected.b, expected.a }, new[] { actual.r, actual.g, actual.b, actual.a }, (x, y) => Mathf.Abs(x - y) < 0.02f);
+    }
+
     static SingleInstance Prefab(string id)
     {
         var instance = new GameObject(id).AddComponent<SingleInstance>();
@@ -248,5 +253,35 @@ public class LibraryJobs1Tests : EngineTest
         Assert.Equal(Color.blue, GUI.color);
         Press(KeyCode.F1);
         Assert.Equal(Color.green, GUI.color);
+    }
+
+    [Fact]
+    public void TintManager_CyclesTheGlobalTintAndBlendsToANewSource_WhileUIBlendTintFollowsItOrBlendsAlongItsCurve()
+    {
+        TintManager tint = null;
+        UIBlendTint backdrop = null, button = null;
+        var gradient = new Gradient { colorKeys = new[] { new GradientColorKey(Color.red, 0f), new GradientColorKey(Color.red, 1f) } };
+        Host.LoadScene(() =>
+        {
+            tint = new GameObject("Tint").AddComponent<TintManager>();
+            Serialized(tint, "GlobalTintPalette", new List<Color> { Color.blue, Color.white });
+            Serialized(tint, "_GlobalTintGradient", gradient);
+            backdrop = new GameObject("Backdrop", typeof(Image)).AddComponent<UIBlendTint>();
+            backdrop.isAssignedGlobally = true;
+            button = new GameObject("Button", typeof(Image)).AddComponent<UIBlendTint>();
+            button.BlendPatternCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            Serialized(button, "_isBlendingWithAnimationCurve", true);
+        });
+        Host.Run(0.5f);
+        Assert.Equal(0.25f, tint.TintEvaluationValue, 3);
+        Near(new Color(0.5f, 0.5f, 1f, 1f), tint.GlobalTint);
+        Assert.Equal(tint.GlobalTint, backdrop.graphic.color);
+        Near(new Color(0.5f, 0.5f, 0.5f, 1f), button.graphic.color);
+
+        tint.TintDeterminationType = TintManager.TintDeterminationTypes.Gradient;
+        Host.Run(0.5f);
+        Near(new Color(0.75f, 0.25f, 0.5f, 1f), tint.GlobalTint);
+        Host.Run(0.6f);
+        Near(Color.red, backdrop.graphic.color);
     }
 }

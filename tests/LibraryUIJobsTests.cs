@@ -1,0 +1,146 @@
+using System.Linq;
+using ScriptingLibrary;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class LibraryUIJobsTests : EngineTest
+{
+    static UIRectPercent Bar(string name, RectTransform.Axis axis, float full, Transform parent)
+    {
+        var bar = new GameObject(name, typeof(RectTransform)).AddComponent<UIRectPercent>();
+        bar.transform.SetParent(parent, false);
+        bar.TransformAxis = axis;
+        bar.ValueFull = full;
+        LibraryJobs1Tests.Serialized(bar, "hasRunSetup", true);
+        return bar;
+    }
+
+    static UISpriteAnimator Animator(WrapMode mode, Sprite[] sprites)
+    {
+        UISpriteAnimator animator = null;
+        Host.LoadScene(() =>
+        {
+            animator = new GameObject(mode.ToString(), typeof(Image)).AddComponent<UISpriteAnimator>();
+            animator.Sprites.AddRange(sprites);
+            animator.PostWrapMode = mode;
+            animator.WaitOnStart = animator.WaitOnEnd = 0f;
+        });
+        return animator;
+    }
+
+    [Fact]
+    public void UIScreenBorder_EntersByGrowingItsRectPercentsWhileFadingIn_AndExitsByShrinkingThemThenHiding()
+    {
+        UIScreenBorder border = null;
+        Host.LoadScene(() =>
+        {
+            border = new GameObject("Border", typeof(RectTransform), typeof(UIFadeGroup)).AddComponent<UIScreenBorder>();
+            border.fadeGroup.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            border.WidthRectPercent = Bar("Top", RectTransform.Axis.Horizontal, 300f, border.transform);
+            border.HeightRectPercent = Bar("Side", RectTransform.Axis.Vertical, 200f, border.transform);
+            border.EnterStyle = UIScreenBorder.BorderStyles.Both;
+            border.ExitStyle = UIScreenBorder.BorderStyles.AnimateRect;
+        });
+        var top = border.WidthRectPercent.rectTransform;
+        var side = border.HeightRectPercent.rectTransform;
+        Assert.True(top.sizeDelta.x == 0f && side.sizeDelta.y == 0f && border.canvasGroup.alpha == 0f);
+
+        border.BorderEnter();
+        Host.Run(0.5f);
+        Assert.InRange(top.sizeDelta.x, 100f, 200f);
+        Assert.Equal(UIFadeGroup.FadeStates.On, border.fadeGroup.FadeState);
+        Host.Run(0.6f);
+        Assert.True(top.sizeDelta.x == 300f && side.sizeDelta.Equals(new Vector2(100f, 200f)));
+
+        border.BorderExit();
+        Host.Run(0.5f);
+        Assert.True(border.gameObject.activeSelf && top.sizeDelta.x > 0f);
+        Host.Run(0.6f);
+        Assert.True(top.sizeDelta.x == 0f && border.canvasGroup.alpha == 0f && !border.gameObject.activeSelf);
+    }
+
+    [Fact]
+    public void UIOutlinePulse_FadesItsOutlineIn_PulsesItAlongItsCurves_AndFadesItOut()
+    {
+        var pulse = new GameObject("Glow", typeof(RectTransform)).AddComponent<UIOutlinePulse>();
+        var outline = pulse.Outliner;
+        Assert.Equal(0f, outline.effectColor.a);
+
+        pulse.SetPulse(true);
+        Host.Run(0.5f);
+        Assert.Equal(0.5f, outline.effectColor.a, 1);
+        Host.Run(1.5f);
+        Assert.Equal(1f, outline.effectColor.a);
+        Assert.Equal(pulse.DistanceXCurve.Evaluate(1f), outline.effectDistance.x, 1);
+        Assert.Equal(pulse.DistanceYCurve.Evaluate(1f), outline.effectDistance.y, 1);
+
+        pulse.SetPulse(false);
+        Host.Run(1.1f);
+        Assert.Equal(0f, outline.effectColor.a);
+        Assert.Equal(new Vector2(1f, -1f), outline.effectDistance);
+    }
+
+    [Fact]
+    public void UISpriteAnimator_LoopsPingPongsOrPlaysOnce_AndUISpriteSetterShowsTheSpriteForItsPercent()
+    {
+        var sprites = new[] { "a", "b", "c" }.Select(name => { var s = Sprite.Create(new Texture2D(8, 8), new Rect(0f, 0f, 8f, 8f), Vector2.zero); s.name = name; return s; }).ToArray();
+        var animators = new[] { WrapMode.Loop, WrapMode.PingPong, WrapMode.Once }.Select(mode => Animator(mode, sprites)).ToArray();
+        var shown = new string[3];
+        for (int frame = 0; frame < 5; frame++)
+        {
+            if (frame == 0) { foreach (var animator in animators) { animator.isPlaying = true; } }
+            else { Host.Step(0.04f); }
+            for (int i = 0; i < 3; i++) { shown[i] += animators[i].image.sprite.name; }
+        }
+        Assert.Equal(new[] { "bcabc", "bcbab", "bcccc" }, shown);
+        Assert.True(animators[0].isPlaying && !animators[2].isPlaying);
+
+        var setter = new GameObject("Meter", typeof(Image)).AddComponent<UISpriteSetter>();
+        setter.Sprites.AddRange(sprites);
+        setter.Percent = 0.8f;
+        Assert.Equal("c", setter.image.sprite.name);
+    }
+
+    [Fact]
+    public void UIBuildVersion_ShowsTheUpdaterStatusAndVersion_OnAForcedOnScene()
+    {
+        UIBuildVersion version = null;
+        Host.LoadScene(() =>
+        {
+            var scenes = new GameObject("Managers").AddComponent<SceneManager>();
+            scenes.SceneLibrary.Add(new SceneManager.SceneInfoExtended(SceneManager.Scenes.Main, 0, 0, "Main", "Room"));
+            LibraryJobs1Tests.Serialized(scenes, "SceneStart", new SceneManager.SceneInfo(SceneManager.Scenes.Main, 0));
+            version = new GameObject("Version", typeof(Text), typeof(UIFadeGroup)).AddComponent<UIBuildVersion>();
+            version.fadeGroup.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+            version.ForcedOn.Add(new SceneManager.SceneInfo(SceneManager.Scenes.Main, 0));
+        });
+        Host.Run(0.6f);
+        Assert.Equal("Update Status: Updater Disabled" + System.Environment.NewLine + "v  ()", version.VersionText.text);
+        Assert.Equal(UIFadeGroup.FadeStates.On, version.fadeGroup.FadeState);
+    }
+
+    [Fact]
+    public void Hierarchy_MovesAnElementAmongItsSiblings_AndUIBaseReadsAndPlacesItInTheViewport()
+    {
+        var canvas = new GameObject("Canvas", typeof(RectTransform), typeof(Canvas));
+        ((RectTransform)canvas.transform).sizeDelta = new Vector2(1280f, 720f);
+        canvas.transform.position = new Vector3(640f, 360f, 0f);
+        var items = new[] { "A", "B", "C" }.Select(name => new GameObject(name, typeof(RectTransform), typeof(CanvasGroup), typeof(Button)).AddComponent<UIBase>()).ToArray();
+        foreach (var item in items) { item.transform.SetParent(canvas.transform, false); }
+        var first = items[0].hierarchy;
+        Assert.Equal(2, first.HierarchyOrderMax);
+        Assert.Equal(1, first.HierarchyOrderChange());
+        Assert.Equal(2, first.HierarchyOrderChange(5));
+        Assert.Equal("BCA", string.Concat(canvas.transform.Cast<Transform>().Select(t => t.name)));
+
+        var badge = items[1];
+        badge.rectTransform.sizeDelta = new Vector2(128f, 72f);
+        Assert.Equal(new Vector2(0.5f, 0.5f), badge.GetViewportPosition(UIBase.UIPoints.Center));
+        Assert.Equal(new Vector2(0.55f, 0.55f), badge.GetViewportPosition(UIBase.UIPoints.CornerTopRight));
+        badge.SetPositionByViewport(new Vector2(0.25f, 1.5f));
+        Assert.Equal(new Vector2(320f, 720f), badge.rectTransform.anchoredPosition);
+        badge.SetInteractable(false);
+        Assert.False(badge.canvasGroup.interactable || badge.canvasGroup.blocksRaycasts || badge.button.interactable);
+    }
+}
