@@ -9,7 +9,7 @@ using Object = UnityEngine.Object;
 
 public class LibraryJobs1Tests : EngineTest
 {
-    static readonly SceneManager.SceneInfoExtended Room = new SceneManager.SceneInfoExtended(SceneManager.Scenes.Main, 0, 0, "Main", "Room");
+    internal static readonly SceneManager.SceneInfoExtended Room = new SceneManager.SceneInfoExtended(SceneManager.Scenes.Main, 0, 0, "Main", "Room");
     static readonly SceneManager.SceneInfoExtended Planet = new SceneManager.SceneInfoExtended(SceneManager.Scenes.Main, 1, 1, "Planet", "Planet");
     static readonly SceneManager.SceneInfoExtended Menu = new SceneManager.SceneInfoExtended(SceneManager.Scenes.Unknown, 0, 2, "Menu", "Menu");
 
@@ -24,7 +24,7 @@ public class LibraryJobs1Tests : EngineTest
     }
 
     /// <summary>The managers' object of a first scene: a SceneManager starting on the library's first scene, a screen fade, and Persistent.</summary>
-    static SceneManager Managers(Action<GameObject> addFade, params SceneManager.SceneInfoExtended[] library)
+    internal static SceneManager Managers(Action<GameObject> addFade, params SceneManager.SceneInfoExtended[] library)
     {
         var go = new GameObject("Managers");
         var scenes = go.AddComponent<SceneManager>();

@@ -1,6 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using ScriptingLibrary;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -142,5 +144,29 @@ public class LibraryUIJobsTests : EngineTest
         Assert.Equal(new Vector2(320f, 720f), badge.rectTransform.anchoredPosition);
         badge.SetInteractable(false);
         Assert.False(badge.canvasGroup.interactable || badge.canvasGroup.blocksRaycasts || badge.button.interactable);
+    }
+
+    [Fact]
+    public void HoverSelector_ReceiveHoverReachesItsOwnOnPointerEnter_FillsItsRing_AndSelectsOnceFull()
+    {
+        new GameObject("EventSystem").AddComponent<EventSystem>();
+        var ring = new GameObject("Ring").AddComponent<Image>();
+        HoverSelector planet = null;
+        Host.LoadScene(() =>
+        {
+            planet = new GameObject("Planet", typeof(BoxCollider), typeof(MeshRenderer)).AddComponent<HoverSelector>();
+            planet.PercentDisplayerUI = ring;
+        });
+        var selected = new List<HoverSelector.SelectionEvents>();
+        planet.OnSelectEvent += selection => selected.Add(selection);
+
+        planet.ReceiveHover(true, default);
+        Host.Run(0.5f);
+        Assert.Equal(0.5f, ring.fillAmount, 2);
+        Assert.Empty(selected);
+        Host.Run(0.6f);
+        Assert.Equal(1f, ring.fillAmount, 4);
+        Assert.Equal(new[] { HoverSelector.SelectionEvents.Click }, selected);
+        Assert.True(planet.isLocked);
     }
 }
