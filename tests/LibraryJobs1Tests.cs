@@ -18,9 +18,10 @@ public class LibraryJobs1Tests : EngineTest
     /// <summary>Sets a serialized field, private ones too, as the inspector does.</summary>
     internal static void Serialized(object target, string field, object value)
     {
+        const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
         var t = target.GetType();
-        while (t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) == null) { t = t.BaseType; }
-        t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly).SetValue(target, value);
+        while (t.GetField(field, Declared) == null) { t = t.BaseType; }
+        t.GetField(field, Declared).SetValue(target, value);
     }
 
     /// <summary>The managers' object of a first scene: a SceneManager starting on the library's first scene, a screen fade, and Persistent.</summary>
@@ -43,6 +44,7 @@ public class LibraryJobs1Tests : EngineTest
         Host.SetKey(key, false);
     }
 
+    /// <summary>Colours that differ by less than 0.02 in each channel.</summary>
     static void Near(Color expected, Color actual)
     {
         Assert.Equal(new[] { expected.r, expected.g, expected.b, expected.a }, new[] { actual.r, actual.g, actual.b, actual.a }, (x, y) => Mathf.Abs(x - y) < 0.02f);
