@@ -4,13 +4,14 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
 
 namespace ScriptingLibrary
 {
     /// <summary>
     /// Extension methods shared by the library: enum flags, curve inversion, maths, lists and files.
     /// </summary>
-    public static partial class Extensions
+    public static class Extensions
     {
         #region Enumerations
         /// <summary>
@@ -133,6 +134,21 @@ namespace ScriptingLibrary
             Stream.ReadAtLeast(Header, Header.Length, false);
             Stream.Position = 0;
             return Header.SequenceEqual(PNGSignature) || Header.Take(JPGSignature.Length).SequenceEqual(JPGSignature);
+        }
+        #endregion
+
+        #region Events
+        /// <summary>
+        /// True when the event already holds Action's method on Target among its inspector
+        /// (persistent) listeners.
+        /// </summary>
+        public static bool isSubscribed(this UnityEvent<bool> Event, UnityEngine.Object Target, UnityAction<bool> Action)
+        {
+            for (int I = 0; I < Event.GetPersistentEventCount(); I++)
+            {
+                if (Event.GetPersistentTarget(I) == Target && Event.GetPersistentMethodName(I) == Action.Method.Name) { return true; }
+            }
+            return false;
         }
         #endregion
     }
