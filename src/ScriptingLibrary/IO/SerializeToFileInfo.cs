@@ -8,7 +8,7 @@ namespace ScriptingLibrary.IO {
 	/// Describes where a data file lives: an optional root location, then the nested
 	/// developer/project folders, then DirectoryName, then FileName.
 	/// </summary>
-	[Serializable(), ProtoContract()]
+	[Serializable()]
 	public struct SerializeToFileInfo {
 
 		[SerializeField()]
