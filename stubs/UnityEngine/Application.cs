@@ -24,7 +24,6 @@ namespace UnityEngine
         public bool isDone { get; internal set; }
         public float progress { get; internal set; }
         public bool allowSceneActivation { get; set; } = true;
-        public int priority { get; set; }
     }
 
     public static partial class Application
@@ -36,7 +35,6 @@ namespace UnityEngine
         public static bool isPlaying { get { return true; } }
         public static int targetFrameRate { get; set; } = -1;
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
-        public static int loadedLevel { get; internal set; }
         internal static bool quitRequested;
 
         /// <summary>From the process's UI culture: its neutral culture's English name, without spaces and brackets.</summary>
@@ -89,7 +87,7 @@ namespace UnityEngine
                 Debug.LogError("Level " + index + " couldn't be loaded because it has not been added to the build settings.");
                 return null;
             }
-            var load = new AsyncOperation { level = index, additive = additive, priority = (int)backgroundLoadingPriority };
+            var load = new AsyncOperation { level = index, additive = additive };
             loads.Add(load);
             return load;
         }
@@ -105,7 +103,6 @@ namespace UnityEngine
                 if (!load.additive)
                 {
                     foreach (var root in Runtime.roots.ToArray()) { if (!root.keptOnLoad) { Runtime.DestroyNow(root); } }
-                    loadedLevel = load.level;
                 }
                 Runtime.BeginLoad();
                 try { levels[load.level](); }

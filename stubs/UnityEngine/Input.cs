@@ -43,8 +43,6 @@ namespace UnityEngine
 
         public static Vector3 mousePosition { get; internal set; }
         public static int touchCount { get { return touches.Count; } }
-        public static bool anyKey { get { return held.Count > 0; } }
-        public static bool anyKeyDown { get { return pressed.Count > 0; } }
 
         public static Touch GetTouch(int index) { return touches[index]; }
 
@@ -52,9 +50,7 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return pressed.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return released.Contains(key); }
 
-        public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetMouseButtonDown(int button) { return GetKeyDown(KeyCode.Mouse0 + button); }
-        public static bool GetMouseButtonUp(int button) { return GetKeyUp(KeyCode.Mouse0 + button); }
 
         internal static void BeginFrame()
         {

@@ -12,8 +12,6 @@ namespace UnityEngine
 
         public static int NameToLayer(string layerName) { return System.Array.IndexOf(names, layerName); }
 
-        public static string LayerToName(int layer) { return names[layer] ?? ""; }
-
         internal static void Reset()
         {
             System.Array.Clear(names, 0, names.Length);

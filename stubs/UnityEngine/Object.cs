@@ -41,8 +41,6 @@ namespace UnityEngine
 
         internal Object MemberwiseCopy() { return (Object)MemberwiseClone(); }
 
-        public int GetInstanceID() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
-
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public static void Destroy(Object obj) { Destroy(obj, 0f); }

@@ -43,7 +43,6 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Set(key, "int", value.ToString(CultureInfo.InvariantCulture)); }
         public static void SetFloat(string key, float value) { Set(key, "float", value.ToString("R", CultureInfo.InvariantCulture)); }
-        public static void SetString(string key, string value) { Set(key, "string", value); }
 
         public static int GetInt(string key, int defaultValue = 0)
         {
@@ -57,11 +56,8 @@ namespace UnityEngine
             return value == null ? defaultValue : float.Parse(value, CultureInfo.InvariantCulture);
         }
 
-        public static string GetString(string key, string defaultValue = "") { return Get(key, "string") ?? defaultValue; }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
 
         public static void DeleteAll() { Values.Clear(); Save(); }
 
