@@ -75,13 +75,15 @@ public class ComponentSelectionTests : EngineTest
         var bar = new GameObject("Bar", typeof(RectTransform)).GetComponent<RectTransform>();
         bar.sizeDelta = new Vector2(300f, 20f);
         var rect = bar.gameObject.AddComponent<UIRectPercentPlayer>();
+        panel.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Outlined"));
+        var outline = panel.AddComponent<OutlinePlayer>();
         var played = new List<bool>();
         animation.OnPlayedEvent += played.Add;
         Host.LoadScene(() =>
         {
             var controller = new GameObject("Controller").AddComponent<AnimationController>();
             Set(controller, "_CheckController", planet);
-            Set(controller, "PlayControllers", new List<MonoBehaviour> { animation, fade, rect });
+            Set(controller, "PlayControllers", new List<MonoBehaviour> { animation, fade, rect, outline });
             var forward = new AnimationController.CheckInfo { VisibilityRequirement = new VisibilityCheck(true), HoverRequirement = new HoverCheck(true), PressRequirement = new PressCheck(PressStates.Press | PressStates.Hold), DistanceRequirement = new DistanceCheck(10f, CompareOperators.LessThan), AngleRequirement = new AngleCheck(15f, CompareOperators.LessThan) };
             Set(forward, "_ChecksActive", (SelectableObject.CheckTypes)31);
             var back = new AnimationController.CheckInfo { HoverRequirement = new HoverCheck(false) };
@@ -97,11 +99,13 @@ public class ComponentSelectionTests : EngineTest
         Assert.Equal(new[] { false, true }, played);
         Assert.Equal(1f, fade.canvasGroup.alpha);
         Assert.Equal(300f, bar.sizeDelta.x);
+        Assert.Equal(outline.OutlineValueFull, outline.renderer.material.GetFloat("_Outline"));
         Frame(TouchPhase.Ended);
         head.rotation = Quaternion.Euler(0f, 90f, 0f);
         Host.Run(1f);
         Assert.Equal(new[] { false, true, false }, played);
         Assert.Equal(0f, fade.canvasGroup.alpha);
         Assert.Equal(0f, bar.sizeDelta.x);
+        Assert.Equal(0f, outline.renderer.material.GetFloat("_Outline"));
     }
 }
