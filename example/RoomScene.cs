@@ -364,12 +364,14 @@ public class RoomScene
 
         var comet = planets[SelectableTour.TourType.Comet];
         comet.gameObject.AddComponent<RotateComet>().rotationAmount = new Vector3(0f, 20f, 0f);
-        var tail = Add("Tail", comet.transform, Vector3.zero, typeof(ParticleSystem));
+        // Beside the comet, not under it: its glow's Play and Stop would reach the tail too.
+        var tail = Add("Tail", comet.transform.parent, comet.transform.localPosition, typeof(ParticleSystem));
         comet.GetComponentInChildren<CometGUI>().cometParticle = tail.GetComponent<ParticleSystem>();
 
-        // The Moon circles the Earth; a marker on each flies the player to the other.
+        // The Moon circles the Earth, farther out than a tour views from, so the marker's orbit
+        // can reach the side facing it; a marker on each flies the player to the other.
         var earth = planets[SelectableTour.TourType.Earth].transform;
-        var moon = Add("Moon", earth, new Vector3(1.2f, 0.3f, 0f), typeof(SphereCollider), typeof(MeshRenderer));
+        var moon = Add("Moon", earth, new Vector3(-4f, 0.3f, 0f), typeof(SphereCollider), typeof(MeshRenderer));
         moon.layer = 8;
         moon.GetComponent<SphereCollider>().radius = 0.15f;
         moon.GetComponent<MeshRenderer>().sharedMaterial = NewMaterial("Moon");

@@ -19,16 +19,6 @@ public class ComponentTests : EngineTest
         return group;
     }
 
-    static string Printed(Action action)
-    {
-        var was = Console.Out;
-        var printed = new StringWriter();
-        Console.SetOut(printed);
-        try { action(); }
-        finally { Console.SetOut(was); }
-        return printed.ToString();
-    }
-
     /// <summary>A fresh engine with the failure prefab and a DemoBuildManager whose date field, if named, is that many days from today; run for a second.</summary>
     DemoBuildManager DemoBuild(string dateField, int days)
     {

@@ -16,6 +16,17 @@ public abstract class EngineTest : IDisposable
         Host.Reset(Folder);
     }
 
+    /// <summary>Runs the action and returns what it printed.</summary>
+    protected static string Printed(Action action)
+    {
+        TextWriter console = Console.Out;
+        var printed = new StringWriter();
+        Console.SetOut(printed);
+        try { action(); }
+        finally { Console.SetOut(console); }
+        return printed.ToString();
+    }
+
     public void Dispose()
     {
         Host.Reset(Folder);
