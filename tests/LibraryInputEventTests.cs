@@ -18,17 +18,6 @@ public class LibraryInputEventTests : EngineTest
         void HeardFrom(object sender) { calls++; this.sender = sender; }
     }
 
-    /// <summary>What the engine prints while the action runs.</summary>
-    static string Printed(Action action)
-    {
-        var was = Console.Out;
-        var printed = new StringWriter();
-        Console.SetOut(printed);
-        try { action(); }
-        finally { Console.SetOut(was); }
-        return printed.ToString();
-    }
-
     [Fact]
     public void Keys_ReadEitherKey_AndMouseInputProcessor_SendsScreenAndViewportPositions()
     {
