@@ -1,6 +1,4 @@
 // Stand-in for Unity's Color32 (UnityEngine): RGBA colour with byte channels 0..255.
-using System;
-
 namespace UnityEngine
 {
     public struct Color32
@@ -22,12 +20,5 @@ namespace UnityEngine
         {
             return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         }
-
-        public static implicit operator Color32(Color c)
-        {
-            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
-        }
-
-        private static byte ToByte(float f) { return (byte)MathF.Round(Mathf.Clamp01(f) * 255f); }
     }
 }

@@ -56,12 +56,6 @@ namespace UnityEngine
             }
         }
 
-        public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-        {
-            this.colorKeys = colorKeys;
-            this.alphaKeys = alphaKeys;
-        }
-
         // RGB from the colour keys and alpha from the alpha keys; the end keys hold beyond the ends.
         public Color Evaluate(float time)
         {

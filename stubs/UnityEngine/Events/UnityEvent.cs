@@ -5,11 +5,8 @@ using System.Reflection;
 
 namespace UnityEngine.Events
 {
-    public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
-    public delegate void UnityAction<T0, T1, T2, T3>(T0 arg0, T1 arg1, T2 arg2, T3 arg3);
 
     [Serializable]
     public abstract class UnityEventBase
@@ -36,8 +33,6 @@ namespace UnityEngine.Events
 
         internal void AddCall(Delegate call) { runtime.Add(call); }
 
-        internal void RemoveCall(Delegate call) { runtime.RemoveAll(d => d.Equals(call)); }
-
         /// <summary>Calls the persistent listeners of live targets; returns the runtime listeners to call next, as they were before any of these calls.</summary>
         internal Delegate[] InvokePersistent(Type[] types, params object[] args)
         {
@@ -53,18 +48,12 @@ namespace UnityEngine.Events
     }
 
     [Serializable]
-    public class UnityEvent : UnityEventBase
-    {
-        public void AddListener(UnityAction call) { AddCall(call); }
-        public void RemoveListener(UnityAction call) { RemoveCall(call); }
-        public void Invoke() { foreach (UnityAction call in InvokePersistent(Type.EmptyTypes)) { call(); } }
-    }
+    public class UnityEvent : UnityEventBase { }
 
     [Serializable]
     public abstract class UnityEvent<T0> : UnityEventBase
     {
         public void AddListener(UnityAction<T0> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0> call) { RemoveCall(call); }
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in InvokePersistent(new[] { typeof(T0) }, arg0)) { call(arg0); } }
     }
 
@@ -72,23 +61,12 @@ namespace UnityEngine.Events
     public abstract class UnityEvent<T0, T1> : UnityEventBase
     {
         public void AddListener(UnityAction<T0, T1> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1> call) { RemoveCall(call); }
         public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> call in InvokePersistent(new[] { typeof(T0), typeof(T1) }, arg0, arg1)) { call(arg0, arg1); } }
     }
 
     [Serializable]
-    public abstract class UnityEvent<T0, T1, T2> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> call in InvokePersistent(new[] { typeof(T0), typeof(T1), typeof(T2) }, arg0, arg1, arg2)) { call(arg0, arg1, arg2); } }
-    }
+    public abstract class UnityEvent<T0, T1, T2> : UnityEventBase { }
 
     [Serializable]
-    public abstract class UnityEvent<T0, T1, T2, T3> : UnityEventBase
-    {
-        public void AddListener(UnityAction<T0, T1, T2, T3> call) { AddCall(call); }
-        public void RemoveListener(UnityAction<T0, T1, T2, T3> call) { RemoveCall(call); }
-        public void Invoke(T0 arg0, T1 arg1, T2 arg2, T3 arg3) { foreach (UnityAction<T0, T1, T2, T3> call in InvokePersistent(new[] { typeof(T0), typeof(T1), typeof(T2), typeof(T3) }, arg0, arg1, arg2, arg3)) { call(arg0, arg1, arg2, arg3); } }
-    }
+    public abstract class UnityEvent<T0, T1, T2, T3> : UnityEventBase { }
 }
