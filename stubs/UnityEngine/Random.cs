@@ -12,13 +12,5 @@ namespace UnityEngine
             float u = s_Generator.Next(0, Steps + 1) / (float)Steps;
             return min + (max - min) * u;
         }
-
-        // min included, max excluded; min when they are equal.
-        public static int Range(int min, int max)
-        {
-            if (min == max) { return min; }
-            if (min < max) { return s_Generator.Next(min, max); }
-            return min - s_Generator.Next(0, min - max);
-        }
     }
 }
