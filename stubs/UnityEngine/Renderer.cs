@@ -19,12 +19,6 @@ namespace UnityEngine
             }
         }
 
-        public Material[] sharedMaterials
-        {
-            get { return (Material[])slots.Clone(); }
-            set { slots = (Material[])value.Clone(); }
-        }
-
         /// <summary>This renderer's own copy of its first material, made from the shared one on first read.</summary>
         public Material material
         {
@@ -43,7 +37,6 @@ namespace UnityEngine
                 }
                 return (Material[])slots.Clone();
             }
-            set { sharedMaterials = value; }
         }
 
         /// <summary>The world box of a unit cube around the object, through its transform (meshes are not kept).</summary>
