@@ -24,18 +24,14 @@ namespace UnityEngine
         /// <summary>The renderer that made this material as its own instance.</summary>
         internal Renderer owner;
 
-        public Shader shader { get; set; }
-
         public Material(Shader shader)
         {
-            this.shader = shader;
             name = string.Empty;
         }
 
-        /// <summary>A copy of the source's shader, name and properties.</summary>
+        /// <summary>A copy of the source's name and properties.</summary>
         public Material(Material source)
         {
-            shader = source.shader;
             name = source.name;
             colors = new Dictionary<string, Color>(source.colors);
             floats = new Dictionary<string, float>(source.floats);
