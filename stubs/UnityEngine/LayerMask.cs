@@ -5,11 +5,6 @@ namespace UnityEngine
     {
         internal static readonly string[] names = new string[32];
 
-        public int value { get; set; }
-
-        public static implicit operator int(LayerMask mask) { return mask.value; }
-        public static implicit operator LayerMask(int value) { return new LayerMask { value = value }; }
-
         public static int NameToLayer(string layerName) { return System.Array.IndexOf(names, layerName); }
 
         internal static void Reset()

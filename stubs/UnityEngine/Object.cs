@@ -52,12 +52,6 @@ namespace UnityEngine
             Runtime.ScheduleDestroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            if (obj == null) { return; }
-            Runtime.DestroyNow(obj);
-        }
-
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
@@ -66,17 +60,7 @@ namespace UnityEngine
 
         public static Object Instantiate(Object original)
         {
-            return Runtime.Clone(original, null, null);
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            return Runtime.Clone(original, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original) where T : Object
-        {
-            return (T)Runtime.Clone(original, null, null);
+            return Runtime.Clone(original);
         }
 
         public static Object FindObjectOfType(Type type)

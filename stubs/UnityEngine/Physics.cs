@@ -51,8 +51,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
-        public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
         public float distance { get; internal set; }
         public Transform transform { get { return collider == null ? null : collider.transform; } }
     }
@@ -78,20 +76,9 @@ namespace UnityEngine
                 float distance;
                 // A ray that starts inside a box does not hit it.
                 if (!box.IntersectRay(ray, out distance) || distance < 0f || distance > maxDistance) { continue; }
-                var point = ray.GetPoint(distance);
-                hits.Add(new RaycastHit { collider = collider, distance = distance, point = point, normal = Normal(box, point) });
+                hits.Add(new RaycastHit { collider = collider, distance = distance });
             }
             return hits.OrderBy(h => h.distance).ToArray();
-        }
-
-        static Vector3 Normal(Bounds box, Vector3 point)
-        {
-            var local = point - box.center;
-            var e = box.extents;
-            float x = e.x == 0f ? 0f : Mathf.Abs(local.x / e.x), y = e.y == 0f ? 0f : Mathf.Abs(local.y / e.y), z = e.z == 0f ? 0f : Mathf.Abs(local.z / e.z);
-            if (x >= y && x >= z) { return new Vector3(Mathf.Sign(local.x), 0f, 0f); }
-            if (y >= z) { return new Vector3(0f, Mathf.Sign(local.y), 0f); }
-            return new Vector3(0f, 0f, Mathf.Sign(local.z));
         }
 
         internal static List<Collider> Colliders()

@@ -19,8 +19,6 @@ namespace UnityEngine
             return loaded[path] = Runtime.BuildAsset(build);
         }
 
-        public static T Load<T>(string path) where T : Object { return Load(path) as T; }
-
         internal static void Reset()
         {
             assets.Clear();

@@ -269,7 +269,7 @@ namespace UnityEngine
 
         #region Cloning
         /// <summary>Copies a GameObject's hierarchy with its components' fields; references inside the copy point at the copy.</summary>
-        internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original)
         {
             var sourceObject = original as GameObject ?? (original is Component ? ((Component)original).gameObject : null);
             if (sourceObject == null)
@@ -285,8 +285,6 @@ namespace UnityEngine
             {
                 clone = CloneTree(sourceObject, null, map);
                 clone.name = sourceObject.name + "(Clone)";
-                if (position.HasValue) { clone.transform.position = position.Value; }
-                if (rotation.HasValue) { clone.transform.rotation = rotation.Value; }
                 foreach (var copy in map.Values.OfType<Component>()) { Remap(copy, map); }
             }
             finally { EndLoad(); }

@@ -50,20 +50,6 @@ namespace UnityEngine
 
         public int childCount { get { return children.Count; } }
 
-        public Transform GetChild(int index) { return children[index]; }
-
-        /// <summary>A child by name, or by a path of names separated by '/'.</summary>
-        public Transform Find(string name)
-        {
-            Transform current = this;
-            foreach (var part in name.Split('/'))
-            {
-                current = current.children.FirstOrDefault(c => c.name == part);
-                if (current == null) { return null; }
-            }
-            return current;
-        }
-
         List<Transform> Siblings { get { return _parent != null ? _parent.children : Runtime.roots.Select(g => g.transform).ToList(); } }
 
         public int GetSiblingIndex() { return Siblings.IndexOf(this); }
@@ -113,8 +99,6 @@ namespace UnityEngine
 
         public Vector3 up { get { return rotation * Vector3.up; } }
 
-        public Vector3 right { get { return rotation * Vector3.right; } }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             Vector3 inParent = localPosition + localRotation * Vector3.Scale(localScale, point);
@@ -139,18 +123,7 @@ namespace UnityEngine
             else { rotation = turn * rotation; }
         }
 
-        public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-        {
-            Quaternion turn = Quaternion.AngleAxis(angle, axis);
-            if (relativeTo == Space.Self) { localRotation = localRotation * turn; }
-            else { rotation = turn * rotation; }
-        }
-
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-
-        public void LookAt(Transform target, Vector3 worldUp) { LookAt(target.position, worldUp); }
-
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
