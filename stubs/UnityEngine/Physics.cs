@@ -10,26 +10,13 @@ namespace UnityEngine
         public bool isTrigger { get; set; }
         public abstract Bounds bounds { get; }
         internal bool Usable { get { return enabled && !destroyed && gameObject.activeInHierarchy; } }
-
-        /// <summary>The world bounds of a local box, through this object's transform.</summary>
-        internal Bounds WorldBox(Vector3 center, Vector3 size)
-        {
-            var half = size * 0.5f;
-            var box = new Bounds(transform.TransformPoint(center), Vector3.zero);
-            for (int i = 0; i < 8; i++)
-            {
-                var corner = new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
-                box.Encapsulate(transform.TransformPoint(center + corner));
-            }
-            return box;
-        }
     }
 
     public class BoxCollider : Collider
     {
         public Vector3 center { get; set; }
         public Vector3 size { get; set; } = Vector3.one;
-        public override Bounds bounds { get { return WorldBox(center, size); } }
+        public override Bounds bounds { get { return transform.WorldBox(center, size); } }
     }
 
     public class SphereCollider : Collider

@@ -42,15 +42,7 @@ namespace UnityEngine
         /// <summary>The world box of a unit cube around the object, through its transform (meshes are not kept).</summary>
         public Bounds bounds
         {
-            get
-            {
-                var box = new Bounds(transform.position, Vector3.zero);
-                for (int i = 0; i < 8; i++)
-                {
-                    box.Encapsulate(transform.TransformPoint(new Vector3((i & 1) - 0.5f, ((i >> 1) & 1) - 0.5f, ((i >> 2) & 1) - 0.5f)));
-                }
-                return box;
-            }
+            get { return transform.WorldBox(Vector3.zero, Vector3.one); }
         }
     }
 

@@ -130,5 +130,18 @@ namespace UnityEngine
             Vector3 direction = worldPosition - position;
             if (direction != Vector3.zero) { rotation = Quaternion.LookRotation(direction, worldUp); }
         }
+
+        /// <summary>The world bounds of a box given in local space, through this transform.</summary>
+        internal Bounds WorldBox(Vector3 center, Vector3 size)
+        {
+            var half = size * 0.5f;
+            var box = new Bounds(TransformPoint(center), Vector3.zero);
+            for (int i = 0; i < 8; i++)
+            {
+                var corner = new Vector3((i & 1) == 0 ? -half.x : half.x, (i & 2) == 0 ? -half.y : half.y, (i & 4) == 0 ? -half.z : half.z);
+                box.Encapsulate(TransformPoint(center + corner));
+            }
+            return box;
+        }
     }
 }
