@@ -97,9 +97,12 @@ public class RoomTests : EngineTest
         string left = Printed(room.Tap);
         Assert.Contains("Analytics event LeaveRoom: timeInRoom=", left);
         Assert.Contains("numTimesLeftRoom=1", left);
-        room.Wait(2f);
+        var paths = room.game.tourManager.tourPaths;
+        while (!paths.isActive) { Host.Step(); }
+        while (paths.isActive) { Host.Step(); }
+        Assert.Equal(paths.paths[(int)SelectableTour.TourType.Mars].points.Last().position, player.position);
+        room.Wait(1f);
         Assert.True(SelectableTour.tourInProgress);
-        Assert.False(room.game.tourManager.tourPaths.isActive);
         Assert.Equal("Tour Skybox", RenderSettings.skybox.name);
         Assert.Equal(1f, Alpha("Mars Panel"));
         Assert.Equal(1f, Alpha("Home"));
