@@ -330,14 +330,14 @@ public class RoomScene
         return gui;
     }
 
-    /// <summary>One planet for each tour type on a ring around the room, at eye height, each with its panel of info icons.</summary>
+    /// <summary>One planet for each tour type on a ring around the room, at eye height but none straight ahead, each with its panel of info icons.</summary>
     List<GameObject> BuildTourObjects()
     {
         var tourObjects = Add("Tour Objects", null, Vector3.zero);
         var panels = new List<GameObject>();
         foreach (SelectableTour.TourType type in Enum.GetValues(typeof(SelectableTour.TourType)))
         {
-            float angle = (-150f + 30f * (int)type) * Mathf.Deg2Rad;
+            float angle = (-165f + 30f * (int)type) * Mathf.Deg2Rad;
             var planet = Add(type.ToString(), tourObjects.transform, new Vector3(6f * Mathf.Sin(angle), 1.6f, 6f * Mathf.Cos(angle)),
                 typeof(SphereCollider), typeof(MeshRenderer), typeof(ParticleSystem), typeof(SelectableObjectMobile));
             planet.layer = 8;
