@@ -59,37 +59,21 @@ namespace UnityEngine
         // RGB from the colour keys and alpha from the alpha keys; the end keys hold beyond the ends.
         public Color Evaluate(float time)
         {
-            Color rgb = Color.white;
-            int n = m_ColorKeys.Length;
-            if (n > 0)
-            {
-                if (time <= m_ColorKeys[0].time) { rgb = m_ColorKeys[0].color; }
-                else if (time >= m_ColorKeys[n - 1].time) { rgb = m_ColorKeys[n - 1].color; }
-                else
-                {
-                    int i = 0;
-                    while (m_ColorKeys[i + 1].time <= time) { i++; }
-                    GradientColorKey k0 = m_ColorKeys[i], k1 = m_ColorKeys[i + 1];
-                    rgb = Color.Lerp(k0.color, k1.color, (time - k0.time) / (k1.time - k0.time));
-                }
-            }
-
-            float alpha = 1f;
-            int m = m_AlphaKeys.Length;
-            if (m > 0)
-            {
-                if (time <= m_AlphaKeys[0].time) { alpha = m_AlphaKeys[0].alpha; }
-                else if (time >= m_AlphaKeys[m - 1].time) { alpha = m_AlphaKeys[m - 1].alpha; }
-                else
-                {
-                    int i = 0;
-                    while (m_AlphaKeys[i + 1].time <= time) { i++; }
-                    GradientAlphaKey k0 = m_AlphaKeys[i], k1 = m_AlphaKeys[i + 1];
-                    alpha = Mathf.Lerp(k0.alpha, k1.alpha, (time - k0.time) / (k1.time - k0.time));
-                }
-            }
-
+            Color rgb = Sample(m_ColorKeys, k => k.time, time, Color.white, (k0, k1, t) => Color.Lerp(k0.color, k1.color, t), k => k.color);
+            float alpha = Sample(m_AlphaKeys, k => k.time, time, 1f, (k0, k1, t) => Mathf.Lerp(k0.alpha, k1.alpha, t), k => k.alpha);
             return new Color(rgb.r, rgb.g, rgb.b, alpha);
+        }
+
+        // Between the two keys around time, or the nearest end key; fallback with no keys.
+        static R Sample<K, R>(K[] keys, Func<K, float> timeOf, float time, R fallback, Func<K, K, float, R> lerp, Func<K, R> valueOf)
+        {
+            int n = keys.Length;
+            if (n == 0) { return fallback; }
+            if (time <= timeOf(keys[0])) { return valueOf(keys[0]); }
+            if (time >= timeOf(keys[n - 1])) { return valueOf(keys[n - 1]); }
+            int i = 0;
+            while (timeOf(keys[i + 1]) <= time) { i++; }
+            return lerp(keys[i], keys[i + 1], (time - timeOf(keys[i])) / (timeOf(keys[i + 1]) - timeOf(keys[i])));
         }
     }
 }
