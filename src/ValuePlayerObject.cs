@@ -84,12 +84,7 @@ public abstract class ValuePlayerObject : MonoBehaviour
 			// A play in the other direction is stopped and its callbacks told it failed.
 			StopCoroutine(PlayCoroutine);
 			PlayCoroutine = null;
-			var CopyOnComplete = new List<Action<bool>>(this.OnComplete);
-			this.OnComplete.Clear();
-			foreach (var Method in CopyOnComplete)
-			{
-				Method(false);
-			}
+			Complete(false);
 		}
 
 		if (OnComplete != null)
@@ -115,11 +110,19 @@ public abstract class ValuePlayerObject : MonoBehaviour
 		Percent = Target;
 		// Cleared before the callbacks so one of them can start a new play.
 		PlayCoroutine = null;
+		Complete(true);
+	}
+
+	/// <summary>
+	/// Calls and clears the waiting callbacks; a callback may add new ones for the next play.
+	/// </summary>
+	void Complete(bool isSuccess)
+	{
 		var CopyOnComplete = new List<Action<bool>>(OnComplete);
 		OnComplete.Clear();
 		foreach (var Method in CopyOnComplete)
 		{
-			Method(true);
+			Method(isSuccess);
 		}
 	}
 	#endregion
