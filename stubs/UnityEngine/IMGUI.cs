@@ -56,7 +56,9 @@ namespace UnityEngine
             for (int button = 0; button < 3; button++)
             {
                 if (!Input.GetMouseButtonDown(button)) { continue; }
-                bool again = button == lastClickButton && Time.realtimeSinceStartup - lastClickTime <= DoubleClickTime;
+                float since = Time.realtimeSinceStartup - lastClickTime;
+                // A clock reset by the host (since < 0) starts the count again.
+                bool again = button == lastClickButton && since >= 0f && since <= DoubleClickTime;
                 clicks = again ? clicks + 1 : 1;
                 lastClickButton = button;
                 lastClickTime = Time.realtimeSinceStartup;
