@@ -14,6 +14,7 @@ public class LibraryBuildTests : EngineTest
         public Part Main;
         public Part[] Spares;
         public List<Part> Parts;
+        public Dictionary<string, Part> Named;
     }
 
     [Fact]
@@ -31,7 +32,7 @@ public class LibraryBuildTests : EngineTest
     public void Cloneable_CopiesEveryLevel_LeavingTheSourceAlone_AndDisplayTextsFormatBytesShaderLevelAndEnumNames()
     {
         var parts = new List<Part> { new Part { Value = 3 } };
-        var source = new Settings { Name = "Sun", Main = new Part { Value = 1 }, Spares = new[] { new Part { Value = 2 } }, Parts = parts };
+        var source = new Settings { Name = "Sun", Main = new Part { Value = 1 }, Spares = new[] { new Part { Value = 2 } }, Parts = parts, Named = new Dictionary<string, Part> { { "Moon", new Part { Value = 4 } } } };
         var copy = source.DeepCopyClone();
         Assert.Equal("Sun", copy.Name);
         Assert.Equal(new[] { 1, 2, 3 }, new[] { copy.Main.Value, copy.Spares[0].Value, copy.Parts[0].Value });
@@ -39,9 +40,13 @@ public class LibraryBuildTests : EngineTest
         Assert.NotSame(source.Spares[0], copy.Spares[0]);
         Assert.NotSame(source.Parts[0], copy.Parts[0]);
         Assert.Same(parts[0], source.Parts[0]);
+        Assert.Equal(4, copy.Named["Moon"].Value);
+        Assert.NotSame(source.Named["Moon"], copy.Named["Moon"]);
 
         Assert.Equal(new[] { "512 B", "3 KB", "5.50 MB", "2.00 GB" }, Array.ConvertAll(new[] { 512, 3072, 5767168, int.MaxValue }, DisplayManager.GetBytesFormatted));
         Assert.Equal("DX11.0", DisplayManager.GetShaderLevel());
+        Host.SetShaderLevel(30);
+        Assert.Equal("Shader Model 3.0", DisplayManager.GetShaderLevel());
         Assert.Equal("HTTP Server Name", DeveloperConsole.AddSpacesToEnum("HTTPServerName", true));
         Assert.Equal("HTTPServer Name", DeveloperConsole.AddSpacesToEnum("HTTPServerName", false));
     }

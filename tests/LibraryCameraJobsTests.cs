@@ -30,6 +30,11 @@ public class LibraryCameraJobsTests : EngineTest
         Host.Run(1.1f);
         Assert.Equal(2, done);
         Assert.Equal(0f, fader.material.color.a, 4);
+        // Without a screen fader the fade still runs and calls back.
+        cameras.ScreenFader = null;
+        cameras.FadeToBlack(() => done++, 0.5f);
+        Host.Run(0.6f);
+        Assert.Equal(3, done);
 
         var preset = new GameObject("Preset").AddComponent<VignetteAndChromaticAberration>();
         preset.intensity = 0.4f;

@@ -60,6 +60,10 @@ public class LibraryInputEventTests : EngineTest
         var current = typeof(PositionInfo).GetProperty("CurrentPosition", BindingFlags.Instance | BindingFlags.NonPublic);
         foreach (float x in new[] { 0f, 2f, 4f }) { Host.Step(0.1f); current.SetValue(info, new Vector3(x, 1f, 0f)); }
         Assert.Equal(new Vector3(3f, 1f, 0f), info.AveragedPosition);
+        typeof(PositionInfo).GetProperty("CurrentPositionTrue", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(info, Vector3.one);
+        // Once every sample has expired, both averages are zero.
+        Host.Step(1f);
+        Assert.Equal(new[] { Vector3.zero, Vector3.zero }, new[] { info.AveragedPosition, info.AveragedPositionTrue });
     }
 
     [Fact]

@@ -59,6 +59,14 @@ public class LibraryJobTests : EngineTest
         pause.isPaused = false;
         Host.Run(0.5f);
         Assert.Equal(1f, Time.timeScale);
+
+        // Locking, as an excluded scene loads, clears the pause before it blocks changes.
+        pause.isPaused = true;
+        Host.Run(0.5f);
+        pause.isLocked = true;
+        Host.Run(0.5f);
+        Assert.False(pause.isPaused);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]

@@ -190,6 +190,15 @@ public class LibraryJobs1Tests : EngineTest
         resolution.SetFullscreen(true);
         Host.Step();
         Assert.Equal(new[] { "1024 x 768", "1280 x 720", "1600 x 900", "1600 x 900 full" }, changes);
+
+        resolution.isWindowOnLostFocus = true;
+        Host.SetFocus(false);
+        Assert.False(Screen.fullScreen);
+        Host.SetFocus(true);
+        Assert.False(Screen.fullScreen);
+        // An unsupported size is replaced by the closest supported one.
+        resolution.SetResolution(new Resolution { width = 1000, height = 700 });
+        Assert.True(Screen.width == 1024 && Screen.height == 768);
     }
 
     [Fact]
@@ -225,6 +234,14 @@ public class LibraryJobs1Tests : EngineTest
         Assert.Equal(2f, badge.transform.localScale.x, 2);
         Host.Run(0.6f);
         Assert.Equal(3f * Vector3.one, badge.transform.localScale);
+
+        // A manager that starts on a 4:3 screen takes it as its last ratio: no change at start.
+        Object.Destroy(manager.gameObject);
+        Host.Step();
+        Screen.SetResolution(1024, 768, false);
+        Singleton<AspectRatioManager>.Instance.AspectRatioChangeEvent += (now, before) => changes.Add(before + " > " + now);
+        Host.Step();
+        Assert.Single(changes);
     }
 
     [Fact]
@@ -249,10 +266,16 @@ public class LibraryJobs1Tests : EngineTest
 
         Object.Destroy(display.gameObject);
         Host.Step(1f / 30f);
-        new GameObject("FPS").AddComponent<DisplayFPSOnGUI>();
+        var onGUI = new GameObject("FPS").AddComponent<DisplayFPSOnGUI>();
         GUI.color = Color.blue;
         Host.Run(1f, 1f / 30f);
         Assert.Equal(Color.blue, GUI.color);
+        Press(KeyCode.F1);
+        Assert.Equal(Color.green, GUI.color);
+        // Without isUsingKey the key no longer hides it.
+        onGUI.isUsingKey = false;
+        Host.Step(1f / 30f);
+        GUI.color = Color.blue;
         Press(KeyCode.F1);
         Assert.Equal(Color.green, GUI.color);
     }

@@ -8,17 +8,17 @@ using Xunit;
 
 public class LibraryUIJobsTests : EngineTest
 {
-    static UIRectPercent Bar(string name, RectTransform.Axis axis, float full, Transform parent)
+    /// <summary>A bar whose setup takes its full size from its rect along its axis.</summary>
+    static UIRectPercent Bar(string name, RectTransform.Axis axis, Vector2 size, Transform parent)
     {
         var bar = new GameObject(name, typeof(RectTransform)).AddComponent<UIRectPercent>();
         bar.transform.SetParent(parent, false);
         bar.TransformAxis = axis;
-        bar.ValueFull = full;
-        LibraryJobs1Tests.Serialized(bar, "hasRunSetup", true);
+        bar.rectTransform.sizeDelta = size;
         return bar;
     }
 
-    static UISpriteAnimator Animator(WrapMode mode, Sprite[] sprites)
+    static UISpriteAnimator Animator(WrapMode mode, Sprite[] sprites, bool startPlaying = false)
     {
         UISpriteAnimator animator = null;
         Host.LoadScene(() =>
@@ -27,6 +27,7 @@ public class LibraryUIJobsTests : EngineTest
             animator.Sprites.AddRange(sprites);
             animator.PostWrapMode = mode;
             animator.WaitOnStart = animator.WaitOnEnd = 0f;
+            LibraryJobs1Tests.Serialized(animator, "StartPlaying", startPlaying);
         });
         return animator;
     }
@@ -39,8 +40,8 @@ public class LibraryUIJobsTests : EngineTest
         {
             border = new GameObject("Border", typeof(RectTransform), typeof(UIFadeGroup)).AddComponent<UIScreenBorder>();
             border.fadeGroup.FadeCurve = AnimationCurve.Linear(0f, 0f, 1f, 1f);
-            border.WidthRectPercent = Bar("Top", RectTransform.Axis.Horizontal, 300f, border.transform);
-            border.HeightRectPercent = Bar("Side", RectTransform.Axis.Vertical, 200f, border.transform);
+            border.WidthRectPercent = Bar("Top", RectTransform.Axis.Horizontal, new Vector2(300f, 100f), border.transform);
+            border.HeightRectPercent = Bar("Side", RectTransform.Axis.Vertical, new Vector2(100f, 200f), border.transform);
             border.EnterStyle = UIScreenBorder.BorderStyles.Both;
             border.ExitStyle = UIScreenBorder.BorderStyles.AnimateRect;
         });
@@ -60,6 +61,11 @@ public class LibraryUIJobsTests : EngineTest
         Assert.True(border.gameObject.activeSelf && top.sizeDelta.x > 0f);
         Host.Run(0.6f);
         Assert.True(top.sizeDelta.x == 0f && border.canvasGroup.alpha == 0f && !border.gameObject.activeSelf);
+
+        border.gameObject.SetActive(true);
+        border.BorderEnter();
+        Host.Run(1.1f);
+        Assert.True(border.gameObject.activeSelf && border.canvasGroup.alpha == 1f && top.sizeDelta.x == 300f);
     }
 
     [Fact]
@@ -97,6 +103,14 @@ public class LibraryUIJobsTests : EngineTest
         }
         Assert.Equal(new[] { "bcabc", "bcbab", "bcccc" }, shown);
         Assert.True(animators[0].isPlaying && !animators[2].isPlaying);
+        // One that starts playing on its own reads so, and stops when told.
+        var started = Animator(WrapMode.Loop, sprites, true);
+        Assert.True(started.isPlaying);
+        started.StopStyle = UISpriteAnimator.StopStyles.Immediately;
+        started.isPlaying = false;
+        string stopped = started.image.sprite.name;
+        Host.Step(0.04f);
+        Assert.Equal(stopped, started.image.sprite.name);
 
         var setter = new GameObject("Meter", typeof(Image)).AddComponent<UISpriteSetter>();
         setter.Sprites.AddRange(sprites);

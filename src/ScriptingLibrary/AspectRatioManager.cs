@@ -71,6 +71,7 @@ namespace ScriptingLibrary
 
         internal override void Initialize()
         {
+            AspectRatioLast = GetAspectRatio();
         }
 
         private AspectRatios AspectRatioLast;
@@ -109,8 +110,6 @@ namespace ScriptingLibrary
         private void CheckForChange()
         {
             var AspectRatioNew = GetAspectRatio();
-            // AspectRatioLast starts at the enum default, 16:9, so the first frame on another
-            // ratio raises the event once.
             if (AspectRatioNew == AspectRatioLast) { return; }
 
             var AspectRatioOld = AspectRatioLast;

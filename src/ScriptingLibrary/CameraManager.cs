@@ -33,13 +33,14 @@ namespace ScriptingLibrary {
 		
 		/// <summary>
 		/// The value is clamped to 0..1, so a fade loop pushing past either end stops exactly at 0
-		/// or 1. Setting it requires a screen fader, since the material would otherwise be null.
+		/// or 1. Without a screen fader only the value is kept, as there is no material to colour.
 		/// </summary>
 		public float FadeAlpha {
 			get { return _FadeAlpha; }
 			set {
 				_FadeAlpha = Mathf.Clamp01(value);
-				ScreenFaderMaterial.color = new Color(1.0f, 1.0f, 1.0f, _FadeAlpha);
+				if (ScreenFaderMaterial != null)
+					ScreenFaderMaterial.color = new Color(1.0f, 1.0f, 1.0f, _FadeAlpha);
 			}
 		}
 		

@@ -70,7 +70,7 @@ namespace ScriptingLibrary
                     {
                         IDictionary dictNew = (IDictionary)NewFields[Idx].GetValue(newInstance);
                         InnerEnum = 0;
-                        foreach (DictionaryEntry Ent in enums)
+                        foreach (DictionaryEntry Ent in (IDictionary)enums)
                         {
                             t = Ent.Value.GetType().GetInterface(typeof(ICloneable).ToString(), true);
                             if (t != null)

@@ -101,7 +101,7 @@ namespace ScriptingLibrary {
 
 		// Update is called once per frame
 		void Update () {
-			if (DisplayKey.isPressed) {
+			if (isUsingKey && DisplayKey.isPressed) {
 				isDisplaying = !isDisplaying;
 			} //if
 

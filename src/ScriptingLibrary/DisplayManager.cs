@@ -31,7 +31,7 @@ namespace ScriptingLibrary {
 				case 40:
 					ReturnedString = "DX10.0";
 					break;
-				case 31:
+				case 30:
 					ReturnedString = "Shader Model 3.0";
 					break;
 				case 20:

@@ -95,16 +95,16 @@ namespace ScriptingLibrary
             {
                 if (_isLocked != value)
                 {
-                    _isLocked = value;
-
                     // Locking first clears both states, so time eases back to 1 before later
-                    // changes are ignored. Both are set before _isLocked blocks them, since the
-                    // setters check isLocked only after the field is written.
+                    // changes are ignored. Both are cleared before _isLocked is written, since
+                    // their setters do nothing once it is set.
                     if (value)
                     {
                         isFastForwarding = false;
                         isPaused = false;
                     }
+
+                    _isLocked = value;
                 }
             }
         }

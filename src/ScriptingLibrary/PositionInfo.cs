@@ -73,8 +73,6 @@ namespace ScriptingLibrary {
         /// </summary>
         public Vector3 AveragedPosition {
             get {
-                // With no samples this returns zero rather than dividing by a count of zero.
-                if (Positions.Count == 0) { return Vector3.zero; }
                 float timeEdge = Time.unscaledTime - CollectionPeriod;
                 // Samples are added in time order, so trimming stops at the first one still inside
                 // the window.
@@ -82,6 +80,8 @@ namespace ScriptingLibrary {
                     if (Positions[i].TimeValue < timeEdge) { Positions.RemoveAt(i--); }
                     else { break; }
                 }
+                // With no samples left this returns zero rather than dividing by a count of zero.
+                if (Positions.Count == 0) { return Vector3.zero; }
 
                 Vector3 avgPosition = Vector3.zero;
                 foreach (DataAtTime<Vector3> dat in Positions) { avgPosition += dat.Data; }
@@ -91,12 +91,12 @@ namespace ScriptingLibrary {
 
         public Vector3 AveragedPositionTrue {
             get {
-                if (PositionsTrue.Count == 0) { return Vector3.zero; }
                 float timeEdge = Time.unscaledTime - CollectionPeriod;
                 for (int i = 0; i < PositionsTrue.Count; i++) {
                     if (PositionsTrue[i].TimeValue < timeEdge) { PositionsTrue.RemoveAt(i--); }
                     else { break; }
                 }
+                if (PositionsTrue.Count == 0) { return Vector3.zero; }
 
                 Vector3 avgPositionTrue = Vector3.zero;
                 foreach (DataAtTime<Vector3> dat in PositionsTrue) { avgPositionTrue += dat.Data; }

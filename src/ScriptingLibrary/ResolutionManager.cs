@@ -105,9 +105,7 @@ namespace ScriptingLibrary
 
         private void OnApplicationFocus(bool focusStatus)
         {
-            // This runs when focus is regained, not lost, despite the field name; with the flag
-            // set, every refocus leaves exclusive fullscreen.
-            if (isWindowOnLostFocus && focusStatus) { SetFullscreen(false); }
+            if (isWindowOnLostFocus && !focusStatus) { SetFullscreen(false); }
         }
 
         /// <summary> Set a new resolution as the current screen's dimensions. </summary>
@@ -150,9 +148,8 @@ namespace ScriptingLibrary
             else
             {
                 ResolutionInfo Info = GetClosestSupportedResolution(NewRes);
-                // The index follows the closest supported entry, but the screen below is still set
-                // to NewRes as requested, not to that entry.
                 ResolutionIndex = Resolutions.IndexOf(Info);
+                NewRes = Info.GetResolution();
             }
 
             // Returning here skips both Screen.SetResolution and the change event, though

@@ -148,8 +148,7 @@ namespace ScriptingLibrary
 
 			hasRunSetup = true;
 
-			// Always reads the x size, even when TransformAxis is Vertical.
-			ValueFull = rectTransform.sizeDelta.x;
+			ValueFull = TransformAxis == RectTransform.Axis.Horizontal ? rectTransform.sizeDelta.x : rectTransform.sizeDelta.y;
 		}
 
 		#region Starting State

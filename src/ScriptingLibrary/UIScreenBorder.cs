@@ -59,10 +59,10 @@ namespace ScriptingLibrary
 		}
 		public void BorderExit(){
 			if(ExitStyle == BorderStyles.AnimateRect){
-				// Each finishing rect animation hides the group instantly and deactivates the
-				// object, since no fade runs for this style.
-				WidthRectPercent.AnimateRect(false, success => fadeGroup.SetVisibleInstant(false, true));
-				HeightRectPercent.AnimateRect(false, success => fadeGroup.SetVisibleInstant(false, true));
+				// A rect animation that finishes hides the group instantly and deactivates the
+				// object, since no fade runs for this style; one that is stopped hides nothing.
+				WidthRectPercent.AnimateRect(false, success => { if (success) fadeGroup.SetVisibleInstant(false, true); });
+				HeightRectPercent.AnimateRect(false, success => { if (success) fadeGroup.SetVisibleInstant(false, true); });
 			} else if(ExitStyle == BorderStyles.Both){
 				WidthRectPercent.AnimateRect(false);
 				HeightRectPercent.AnimateRect(false);

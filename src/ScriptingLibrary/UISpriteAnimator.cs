@@ -173,7 +173,7 @@ namespace ScriptingLibrary
 			Frame	= Mathf.Clamp(Frame, 0, LastFrame);
 
 			if (StartPlaying)
-				StartAnimation();
+				isPlaying	= true;
 		}
 		
 		public void ResetState()

@@ -22,6 +22,9 @@ namespace UnityEngine
 
         public static void SetLayerName(int layer, string name) { LayerMask.names[layer] = name; }
 
+        /// <summary>Sets the shader level that SystemInfo reports, as another graphics card would.</summary>
+        public static void SetShaderLevel(int level) { SystemInfo.graphicsShaderLevel = level; }
+
         /// <summary>Runs one frame of the given length in seconds (unscaled).</summary>
         public static void Step(float seconds = 1f / 60f) { Runtime.Frame(seconds); }
 

@@ -40,7 +40,7 @@ namespace UnityEngine
 
     public static class SystemInfo
     {
-        /// <summary>There is no GPU here; the stand-in reports shader model 5.0 (DirectX 11).</summary>
-        public static int graphicsShaderLevel { get { return 50; } }
+        /// <summary>There is no GPU here; the stand-in reports shader model 5.0 (DirectX 11) unless the host sets another level.</summary>
+        public static int graphicsShaderLevel { get; internal set; } = 50;
     }
 }

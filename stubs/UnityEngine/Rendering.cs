@@ -44,6 +44,7 @@ namespace UnityEngine
         {
             Screen.Reset();
             RenderSettings.Reset();
+            SystemInfo.graphicsShaderLevel = 50;
             RenderTexture.active = null;
             Camera.current = null;
         }
