@@ -141,6 +141,10 @@ public class AssignImageFromFile:LoadImageFromFile
 		{
 			image.sprite = null;
 		}
+		else if (rawImage != null)
+		{
+			rawImage.texture = null;
+		}
 	}
 
 	public void SetFilenameDisplay()

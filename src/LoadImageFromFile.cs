@@ -169,11 +169,13 @@ public class LoadImageFromFile:MonoBehaviour
 			fs.Read(fileData,0,fileData.Length);
 		}
 
-		// The 1x1 size is a placeholder; LoadImage resizes the texture to the decoded image.
-		Output = new Texture2D(1,1);
-		if (!Output.LoadImage(fileData))
+		// The 1x1 size is a placeholder; LoadImage resizes the texture to the decoded image. It
+		// is kept only when the file decodes.
+		Texture2D Loaded = new Texture2D(1,1);
+		if (!Loaded.LoadImage(fileData))
 		{
 			return;
 		}
+		Output = Loaded;
 	}
 }

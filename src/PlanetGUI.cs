@@ -61,7 +61,7 @@ public class PlanetGUI : MonoBehaviour
     {   
         SelectableObjectMobile[] selectableObjects = GetComponentsInChildren<SelectableObjectMobile>();
         for (int i = 0; i < selectableObjects.Length; ++i)
-            selectableObjects[i].isSelectable = true;
+            selectableObjects[i].isSelectable = false;
 
         float t = 0.0f;
         while (t < fadeTime)

@@ -132,6 +132,15 @@ public class ComponentTests : EngineTest
         Assert.Equal(400, picture.sprite.texture.width);
         Assert.Equal(new Vector2(200f, 150f), picture.GetComponent<RectTransform>().sizeDelta);
         Assert.Equal("rings.png", label.text);
+
+        var photo = new GameObject("Photo", typeof(RawImage)).GetComponent<RawImage>();
+        assign(photo.gameObject, a => { }).ClearImage();
+        Assert.Null(photo.texture);
+        // A .png cut short after its signature loads nothing and leaves the rect as it was.
+        File.WriteAllBytes(Path.Combine(gallery, "junk.png"), new Texture2D(1, 1).EncodeToPNG().Take(12).ToArray());
+        var broken = assign(picture.gameObject, a => { a.NameContains = "junk"; a.ImageResizeOption = AssignImageFromFile.ImageResizeOptions.FileDimensions; });
+        Assert.False(broken.isTextureLoaded);
+        Assert.Equal(new Vector2(200f, 150f), picture.GetComponent<RectTransform>().sizeDelta);
     }
 
     [Fact]

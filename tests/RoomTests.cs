@@ -114,7 +114,10 @@ public class RoomTests : EngineTest
         Assert.Equal(distance, Vector3.Distance(mars.position, player.position), 3);
         Assert.InRange(HeadingOff(room, mars), 0f, 1f);
 
-        string back = Printed(() => Home(room));
+        string back = Printed(() => Home(room, 0.1f));
+        // The fading panel's icons can't be selected.
+        Assert.False(Find("Mars Info 1").GetComponent<SelectableObjectMobile>().isSelectable);
+        back += Printed(() => room.Wait(0.9f));
         Assert.Equal(Vector3.zero, player.position);
         Assert.False(SelectableTour.tourInProgress);
         Assert.Equal("Room Skybox", RenderSettings.skybox.name);
