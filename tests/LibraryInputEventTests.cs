@@ -61,9 +61,13 @@ public class LibraryInputEventTests : EngineTest
         foreach (float x in new[] { 0f, 2f, 4f }) { Host.Step(0.1f); current.SetValue(info, new Vector3(x, 1f, 0f)); }
         Assert.Equal(new Vector3(3f, 1f, 0f), info.AveragedPosition);
         typeof(PositionInfo).GetProperty("CurrentPositionTrue", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(info, Vector3.one);
-        // Once every sample has expired, both averages are zero.
+        typeof(PositionInfo).GetProperty("CurrentOpenness", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(info, 0.5f);
+        typeof(PositionInfo).GetProperty("CurrentDepth", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(info, 1000);
+        // Once every sample has expired, all four averages are zero.
         Host.Step(1f);
         Assert.Equal(new[] { Vector3.zero, Vector3.zero }, new[] { info.AveragedPosition, info.AveragedPositionTrue });
+        Assert.Equal(0f, info.AveragedOpenness);
+        Assert.Equal(0, info.AveragedDepth);
     }
 
     [Fact]

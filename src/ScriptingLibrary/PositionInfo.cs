@@ -106,33 +106,32 @@ namespace ScriptingLibrary {
 
         public float AveragedOpenness {
             get {
-                if (OpennessData.Count == 0) { return 0; }
                 float timeEdge = Time.unscaledTime - CollectionPeriod;
                 for (int i = 0; i < OpennessData.Count; i++) {
                     if (OpennessData[i].TimeValue < timeEdge) { OpennessData.RemoveAt(i--); }
                     else { break; }
                 }
+                if (OpennessData.Count == 0) { return 0; }
 
                 float avgOpenPercent = 0;
                 foreach (DataAtTime<float> dat in OpennessData) { avgOpenPercent += dat.Data; }
-                // If every sample expired during the trim, this divides by zero and returns NaN.
                 return avgOpenPercent / OpennessData.Count;
             }
         }
 
         public int AveragedDepth {
             get {
-                if (DepthData.Count == 0) { return 0; }
                 float timeEdge = Time.unscaledTime - CollectionPeriod;
                 for (int i = 0; i < DepthData.Count; i++) {
                     if (DepthData[i].TimeValue < timeEdge) { DepthData.RemoveAt(i--); }
                     else { break; }
                 }
+                if (DepthData.Count == 0) { return 0; }
 
                 int avgDepth = 0;
                 foreach (DataAtTime<int> dat in DepthData) { avgDepth += dat.Data; }
                 // Integer division truncates, for example depths 1000, 1001 and 1001 average to
-                // 1000; a zero count after the trim throws DivideByZeroException.
+                // 1000.
                 return avgDepth / DepthData.Count;
             }
         }
