@@ -141,6 +141,16 @@ public class LibraryJobs1Tests : EngineTest
         Assert.Equal(new[] { "Room + Menu", "Menu > Room" }, loads);
         Assert.True(firstRoom == null && menu == null && room != null);
         Assert.Equal(0f, GUI.color.a);
+        // A fade without a texture still calls back, and with no fade manager the load goes on unfaded.
+        scenes.GetComponent<ScreenFadeManagerGUI>().FadeTexture = null;
+        scenes.LoadSceneWithFade(SceneManager.Scenes.Unknown, 0);
+        Host.Run(1.5f);
+        Assert.Equal(Menu, scenes.SceneInfoCurrent);
+        Object.Destroy(scenes.GetComponent<ScreenFadeManagerGUI>());
+        Host.Step();
+        scenes.ExitGame();
+        Host.Run(0.5f);
+        Assert.Equal(Room, scenes.SceneInfoCurrent);
         Assert.False(Host.quitRequested);
         scenes.ExitGame();
         Assert.True(Host.quitRequested);

@@ -189,7 +189,9 @@ namespace ScriptingLibrary
                 return;
             }
 
-            LoadSceneAsync(Scene, null, delegate { Singleton<ScreenFadeManager>.Instance.FadeIn(delegate { isAllowingSceneTransition = true; }); }, delegate(bool isSuccess) { Singleton<ScreenFadeManager>.Instance.FadeOut(null); }, isUnsubscribingMinigame);
+            // ScreenFadeManager is abstract, so Instance cannot create one: with none placed the
+            // scene loads without a fade.
+            LoadSceneAsync(Scene, null, delegate { if (Singleton<ScreenFadeManager>.isSetup) { Singleton<ScreenFadeManager>.Instance.FadeIn(delegate { isAllowingSceneTransition = true; }); } else { isAllowingSceneTransition = true; } }, delegate(bool isSuccess) { if (Singleton<ScreenFadeManager>.isSetup) { Singleton<ScreenFadeManager>.Instance.FadeOut(null); } }, isUnsubscribingMinigame);
         }
 
         public void LoadSceneWithFade(Scenes Scene, int SceneIndex, bool isUnsubscribingMinigame = true)

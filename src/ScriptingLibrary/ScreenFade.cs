@@ -100,18 +100,18 @@ namespace ScriptingLibrary
                 // With fade-in leaving alpha at 1, the texture stays drawn over the whole screen
                 // until a fade-out runs.
                 GUI.DrawTexture(new Rect(0f, 0f, Screen.width, Screen.height), FadeTexture);
+            }
 
-                if (isComplete)
-                {
-                    if (OnComplete != null) { OnComplete(); }
+            if (isComplete)
+            {
+                if (OnComplete != null) { OnComplete(); }
 
-                    OnComplete = null;
-                    isComplete = false;
+                OnComplete = null;
+                isComplete = false;
 
-                    // After a fade-in the component stays enabled so the full-alpha texture keeps
-                    // covering the screen; only a finished fade-out turns drawing off.
-                    if (isFadingIn == false) { enabled = false; }
-                }
+                // After a fade-in the component stays enabled so the full-alpha texture keeps
+                // covering the screen; only a finished fade-out turns drawing off.
+                if (isFadingIn == false) { enabled = false; }
             }
         }
 

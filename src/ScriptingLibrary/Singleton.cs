@@ -11,7 +11,8 @@ namespace ScriptingLibrary
         private static T _Instance;
 		/// <summary>
 		/// The first read may search the scene, and if nothing is found it creates a new GameObject
-		/// carrying T, so reading Instance never returns null.
+		/// carrying T. An abstract T, such as ScreenFadeManager, cannot be created, so test isSetup
+		/// before reading it.
 		/// </summary>
 		public static T Instance
         {
