@@ -35,12 +35,13 @@ namespace ScriptingLibrary
 
         internal virtual void Awake()
         {
-            // No Application.isPlaying check here, so duplicates are destroyed even while editing.
+            // No Application.isPlaying check here, so duplicates are destroyed even while editing,
+            // where Destroy is not permitted and DestroyImmediate is used instead.
             if (_Instance == null) { Instance = this as T; }
             else if (Instance.gameObject != this.gameObject)
             {
                 gameObject.SendMessage("OnIsDuplicate", null, SendMessageOptions.DontRequireReceiver);
-                Destroy(this);
+                if (Application.isPlaying) { Destroy(this); } else { DestroyImmediate(this); }
                 return;
             }
 

@@ -52,6 +52,13 @@ namespace UnityEngine
             Runtime.ScheduleDestroy(obj, t);
         }
 
+        /// <summary>Takes effect at once; Unity's way to destroy in edit mode.</summary>
+        public static void DestroyImmediate(Object obj)
+        {
+            if (obj == null) { return; }
+            Runtime.DestroyNow(obj);
+        }
+
         public static void DontDestroyOnLoad(Object target)
         {
             var go = target as GameObject ?? (target is Component ? ((Component)target).gameObject : null);
