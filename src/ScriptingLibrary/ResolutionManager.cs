@@ -157,8 +157,9 @@ namespace ScriptingLibrary
             if (NewRes.Equals(OldRes)) { return; }
             ScreenInfo ScrOld = ScreenInfoLast;
             // ScreenInfoLast is updated before the event so CheckForChange on the next frame sees
-            // no difference and does not raise a second event for the same change.
-            ScreenInfoLast = new ScreenInfo(NewRes, Screen.fullScreen);
+            // no difference and does not raise a second event for the same change; in a window it
+            // keeps only the size, as ResolutionActual does.
+            ScreenInfoLast = new ScreenInfo(Screen.fullScreen ? NewRes : new Resolution { width = NewRes.width, height = NewRes.height }, Screen.fullScreen);
             Screen.SetResolution(NewRes.width, NewRes.height, Screen.fullScreen);
             if (ScreenChangeCaller != null)
             {

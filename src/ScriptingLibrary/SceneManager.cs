@@ -496,9 +496,8 @@ namespace ScriptingLibrary
 
             public override string ToString()
             {
-                // Only an empty StageName uses the short form, so a null StageName prints an empty
-                // name after the colon.
-                return Scene.GetDescription() + (StageName != string.Empty ? ": " + StageName + " (#" + SceneIndex + ")" : " #" + SceneIndex);
+                // A null or empty StageName uses the short form.
+                return Scene.GetDescription() + (!string.IsNullOrEmpty(StageName) ? ": " + StageName + " (#" + SceneIndex + ")" : " #" + SceneIndex);
             }
         }
 
