@@ -79,10 +79,13 @@ public class LibraryCameraJobsTests : EngineTest
         Assert.True(!camera.enabled && texture.width == 64 && texture.height == 32);
         Assert.Same(texture, monitor.material.mainTexture);
 
-        Texture2D snapshot = null;
+        Texture2D snapshot = null, queued = null;
         generator.GetOneoffRender(rendered => snapshot = rendered, 16, 8);
+        Host.Step();
+        // A request made while the first is being served is served too.
+        generator.GetOneoffRender(rendered => queued = rendered, 8, 4);
         Host.Run(0.1f);
-        Assert.True(snapshot.width == 16 && snapshot.height == 8);
+        Assert.True(snapshot.width == 16 && snapshot.height == 8 && queued.width == 8);
         Assert.Same(texture, camera.targetTexture);
     }
 

@@ -132,13 +132,13 @@ namespace ScriptingLibrary {
 
                     if (CustomRenderTextures.Count > 0) {
                         RenderTexture cameraCurrentTarget = camera.targetTexture;
-                        foreach (CustomRenderTexture render in CustomRenderTextures) {
+                        // Walked by index, as a request may be queued while this loop waits below;
+                        // it is served in the same pass.
+                        for (int i = 0; i < CustomRenderTextures.Count; i++) {
+                            CustomRenderTexture render = CustomRenderTextures[i];
                             RenderTexture newRender = new RenderTexture(render.Width, render.Height, render.Depth);
                             camera.targetTexture = newRender;
 
-                            // Yielding inside the foreach means a request added during that frame
-                            // would change the list mid-enumeration. Requests queued while
-                            // snapshots are running therefore rely on this wait.
                             yield return null;
 
                             render.RenderedTexture = new Texture2D(render.Width, render.Height);
