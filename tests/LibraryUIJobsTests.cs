@@ -103,9 +103,18 @@ public class LibraryUIJobsTests : EngineTest
         }
         Assert.Equal(new[] { "bcabc", "bcbab", "bcccc" }, shown);
         Assert.True(animators[0].isPlaying && !animators[2].isPlaying);
-        // One that starts playing on its own reads so, and stops when told.
+        // Reset on the way back, a ping-pong plays forward again; played from its last frame, a once plays from the first.
+        Host.Step(0.04f);
+        animators[1].ResetState();
+        LibraryJobs1Tests.Serialized(animators[2], "Frame", 2);
+        animators[1].isPlaying = animators[2].isPlaying = true;
+        Assert.Equal("ba", animators[1].image.sprite.name + animators[2].image.sprite.name);
+        // One that starts playing on its own reads so, plays on after a reset, and stops when told.
         var started = Animator(WrapMode.Loop, sprites, true);
         Assert.True(started.isPlaying);
+        started.ResetState();
+        Host.Step(0.04f);
+        Assert.True(started.isPlaying && started.image.sprite.name == "c");
         started.StopStyle = UISpriteAnimator.StopStyles.Immediately;
         started.isPlaying = false;
         string stopped = started.image.sprite.name;

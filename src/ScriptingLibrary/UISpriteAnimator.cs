@@ -152,11 +152,11 @@ namespace ScriptingLibrary
 			// frame time is derived here.
 			WaitTime					= 1f / Framerate;
 			
-			if (Sprites.Count == 0)
+			if (Sprites.TrueForAll(sprite => null == sprite))
 			{
 				Debug.LogError("No Sprites were set for the animation on \"" + name + "\".");
-				// With no sprites, ChangeFrame would index an empty list, so the component removes
-				// itself.
+				// With no sprites, or only null ones, ChangeFrame would index an empty list, so the
+				// component removes itself.
 				Destroy(this);
 				return;
 			}
@@ -169,8 +169,10 @@ namespace ScriptingLibrary
 				}
 			}
 
-			// A serialized frame outside the cleaned list would throw on the first ChangeFrame.
+			// A serialized frame outside the cleaned list would throw on the first ChangeFrame, and
+			// a ping-pong from the last frame has to start backward.
 			Frame	= Mathf.Clamp(Frame, 0, LastFrame);
+			isIncreasing	= Frame < LastFrame;
 
 			if (StartPlaying)
 				isPlaying	= true;
@@ -179,6 +181,7 @@ namespace ScriptingLibrary
 		public void ResetState()
 		{
 			Frame		= 0;
+			isIncreasing	= true;
 			ChangeFrame();
 			
 			if (null != AnimationCoroutine)
@@ -188,6 +191,8 @@ namespace ScriptingLibrary
 			}
 			
 			isStopping	= false;
+			// Cleared first, so the setter starts the animation again when StartPlaying is set.
+			_isPlaying	= false;
 			isPlaying	= StartPlaying;
 		}
 		
@@ -326,6 +331,10 @@ namespace ScriptingLibrary
 			while (true)
 			{
 				++ Frame;
+				// A start from the last frame, after an immediate stop or from the serialized frame,
+				// plays again from the first.
+				if (Frame > LastFrame)
+					Frame		= 0;
 				ChangeFrame();
 
 				float waitTime	= WaitTime;
