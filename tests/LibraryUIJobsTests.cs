@@ -131,9 +131,10 @@ public class LibraryUIJobsTests : EngineTest
     public void UIBuildVersion_ShowsTheUpdaterStatusAndVersion_OnAForcedOnScene()
     {
         UIBuildVersion version = null;
+        SceneManager scenes = null;
         Host.LoadScene(() =>
         {
-            var scenes = new GameObject("Managers").AddComponent<SceneManager>();
+            scenes = new GameObject("Managers").AddComponent<SceneManager>();
             scenes.SceneLibrary.Add(new SceneManager.SceneInfoExtended(SceneManager.Scenes.Main, 0, 0, "Main", "Room"));
             LibraryJobs1Tests.Serialized(scenes, "SceneStart", new SceneManager.SceneInfo(SceneManager.Scenes.Main, 0));
             version = new GameObject("Version", typeof(Text), typeof(UIFadeGroup)).AddComponent<UIBuildVersion>();
@@ -143,6 +144,14 @@ public class LibraryUIJobsTests : EngineTest
         Host.Run(0.6f);
         Assert.Equal("Update Status: Updater Disabled" + System.Environment.NewLine + "v  ()", version.VersionText.text);
         Assert.Equal(UIFadeGroup.FadeStates.On, version.fadeGroup.FadeState);
+        // Disabled and enabled again, it still hides on a scene that is not forced on.
+        version.gameObject.SetActive(false);
+        version.gameObject.SetActive(true);
+        Host.RegisterScene(2, () => { });
+        scenes.SceneLibrary.Add(new SceneManager.SceneInfoExtended(SceneManager.Scenes.Unknown, 0, 2, "Menu", "Menu"));
+        scenes.LoadSceneAdditiveAsync(SceneManager.Scenes.Unknown, 0, null, () => scenes.isAllowingSceneTransition = true, null, false);
+        Host.Run(0.6f);
+        Assert.Equal(UIFadeGroup.FadeStates.Off, version.fadeGroup.FadeState);
     }
 
     [Fact]

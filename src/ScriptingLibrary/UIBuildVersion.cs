@@ -33,16 +33,16 @@ namespace ScriptingLibrary {
 
 
 		/// <summary>
-		/// Subscribes, then runs both handlers once so the text reflects the current state at
-		/// start.
+		/// Subscribes each time the component is enabled, then runs both handlers once so the text
+		/// reflects the current state.
 		/// </summary>
-		private void Start() {
+		private void OnEnable() {
 			Singleton<SceneManager>.Instance.OnSceneTransition += SceneChange;
 			// Only NextScene is read, so null is passed for the current scene.
 			SceneChange(Singleton<SceneManager>.Instance.SceneInfoCurrent, null, false);
 
-			// The flag is checked only here. Setting it later adds no subscription, but it does
-			// change what SetText prints.
+			// The flag is checked only here. Setting it later adds no subscription before the next
+			// enable, but it does change what SetText prints.
 			if(isDisplayingUpdateText) {
 				Singleton<BuildManager>.Instance.UpdateStatusEvent += ChangeInUpdateStatus;
 				ChangeInUpdateStatus(Singleton<BuildManager>.Instance.UpdateStatus);
@@ -51,8 +51,7 @@ namespace ScriptingLibrary {
 		}
 
 		/// <summary>
-		/// Subscriptions are made in Start, which runs once per component, so after a disable the
-		/// handlers stay detached.
+		/// Detaches the handlers that OnEnable attaches, so a disabled version text is not updated.
 		/// </summary>
 		private void OnDisable() {
 			if(Singleton<SceneManager>.isSetup) {
