@@ -66,6 +66,11 @@ public class LibraryUIJobsTests : EngineTest
         border.BorderEnter();
         Host.Run(1.1f);
         Assert.True(border.gameObject.activeSelf && border.canvasGroup.alpha == 1f && top.sizeDelta.x == 300f);
+        // Set to zero by hand, the bars grow again along their curve.
+        border.Percent = 0f;
+        border.BorderEnter();
+        Host.Run(0.5f);
+        Assert.InRange(top.sizeDelta.x, 100f, 200f);
     }
 
     [Fact]

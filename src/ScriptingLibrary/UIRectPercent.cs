@@ -24,6 +24,11 @@ namespace ScriptingLibrary
 			{
 				// Example: ValueStart 0, ValueFull 300, Percent 0.5 gives size 150.
 				_Percent = Mathf.Clamp01(value);
+				// Set from outside an animation, the curve position is found again from Percent.
+				if (AnimationCoroutine == null)
+				{
+					_RectMovementCurvePosition = null;
+				}
 
 				float NewSize = ValueStart + _Percent * (ValueFull - ValueStart);
 				if (UsedComponent == UsedComponents.RectTransform)
