@@ -25,7 +25,7 @@ namespace ScriptingLibrary
 			}
 		}
 		
-		private int _Index						= 0;
+		private int _Index						= -1;
 		public int Index
 		{
 			get { return _Index; }
@@ -34,8 +34,8 @@ namespace ScriptingLibrary
 				int index	= _Index;
 				
 				_Index		= value;
-				// The sprite is only pushed on a change within range, so the starting index 0
-				// assigns nothing.
+				// The sprite is only pushed on a change within range. The index starts at -1, so the
+				// first index set, 0 included, pushes its sprite.
 				if (_Index != index && _Index >= 0 && _Index < Sprites.Count)
 					ImageComponent.sprite = Sprites[_Index];
 			}
