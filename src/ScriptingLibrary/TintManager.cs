@@ -493,7 +493,7 @@ namespace ScriptingLibrary
         {
             // Guards against a second advance in the same frame, for example when two evaluations
             // run in one frame, which would double the speed.
-            if (Mathf.Approximately(LastFrameCalled, Time.unscaledTime))
+            if (LastFrameCalled == Time.unscaledTime)
             {
                 return TintEvaluationValue;
             }
