@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
+using System.Reflection;
 using ScriptingLibrary;
 using UnityEngine;
 using Xunit;
@@ -26,6 +28,13 @@ public class LibraryBuildTests : EngineTest
         var version = new GameObject("Version", typeof(UIFadeGroup), typeof(UIBuildVersion)).GetComponent<UIBuildVersion>();
         Host.Step();
         Assert.Equal("Update Status: Updater Disabled" + Environment.NewLine + "v  ()", version.VersionText.text);
+
+        // A patch download that fails ends as a file error: nothing is written or run.
+        var seen = new List<BuildManager.UpdateStates>();
+        build.UpdateStatusEvent += seen.Add;
+        build.StartCoroutine((IEnumerator)typeof(BuildManager).GetMethod("DoUpdate", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(build, new object[] { "no-host/patch.bin" }));
+        for (var until = DateTime.Now.AddSeconds(10); seen.Count < 2 && DateTime.Now < until; ) { Host.Step(); }
+        Assert.Equal(new[] { BuildManager.UpdateStates.Downloading, BuildManager.UpdateStates.FileError }, seen);
     }
 
     [Fact]

@@ -141,7 +141,7 @@ namespace ScriptingLibrary
         /// <summary>Performs the setup for the singleton.</summary>
         internal override void Initialize()
         {
-            UpdateStatus = UpdateStates.Disabled;
+            UpdateStatus = IS_CHECKING_FOR_UPDATE ? UpdateStates.Unchecked : UpdateStates.Disabled;
         }
         #endregion
 
@@ -269,19 +269,19 @@ namespace ScriptingLibrary
             //Download the update the raw bytes
             WWW updaterDownload = new WWW(URL);
 
+            //Wait until ready
+            while (!updaterDownload.isDone)
+            {
+                UpdateDownloadPercent = updaterDownload.progress;
+                yield return null;
+            }
+
             //Check if there was an error
             if (!string.IsNullOrEmpty(updaterDownload.error))
             {
                 UpdateStatus = UpdateStates.FileError;
                 Debug.LogError("No patch file found (invalid URL), cancelling." + System.Environment.NewLine + updaterDownload.error);
                 yield break;
-            }
-
-            //Wait until ready
-            while (!updaterDownload.isDone)
-            {
-                UpdateDownloadPercent = updaterDownload.progress;
-                yield return null;
             }
 
             UpdateStatus = UpdateStates.WaitingForInstall;
