@@ -18,6 +18,8 @@ public class LibraryInputEventTests : EngineTest
         void HeardFrom(object sender) { calls++; this.sender = sender; }
     }
 
+    public class Said : EventPairWrapper<object> { }
+
     [Fact]
     public void Keys_ReadEitherKey_AndMouseInputProcessor_SendsScreenAndViewportPositions()
     {
@@ -86,6 +88,9 @@ public class LibraryInputEventTests : EngineTest
         var listener = new GameObject("Listener").AddComponent<Listener>();
         var plain = new EventPairWrapper();
         Host.AddPersistentListener(plain, listener, "Heard");
+        // Listeners without a matching method or a target are not copied, and setup still returns the raiser.
+        Host.AddPersistentListener(plain, listener, "HeardFrom");
+        Host.AddPersistentListener(plain, null, "Heard");
         var raise = plain.Setup(sample);
         plain.RuntimeEvent += listener.Heard;
         raise();
@@ -94,8 +99,15 @@ public class LibraryInputEventTests : EngineTest
 
         var broadcaster = new EventPairBroadcasterWrapper();
         Host.AddPersistentListener(broadcaster, listener, "HeardFrom");
+        Host.AddPersistentListener(broadcaster, listener, "Heard");
         broadcaster.Setup(sample)();
         Assert.Equal(2, listener.calls);
         Assert.Same(sample, listener.sender);
+
+        var said = new Said();
+        Host.AddPersistentListener(said, listener, "Heard");
+        Host.AddPersistentListener(said, listener, "HeardFrom");
+        said.Setup(sample)(plain);
+        Assert.Same(plain, listener.sender);
     }
 }

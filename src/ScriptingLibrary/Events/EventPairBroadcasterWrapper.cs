@@ -74,6 +74,11 @@ namespace ScriptingLibrary.Events
 			// sender-only signature, matching EventProfile.
 			for (int i = 0; i < GetPersistentEventCount(); i++)
 			{
+				// A listener that is off or has lost its target is not copied.
+				if (GetPersistentListenerState(i) == UnityEventCallState.Off || GetPersistentTarget(i) == null)
+				{
+					continue;
+				}
 				target = GetPersistentTarget(i);
 				temp.Add(new RawSubscriberInfo()
 				{
@@ -91,8 +96,11 @@ namespace ScriptingLibrary.Events
 			var e = GetType().GetEvent("RuntimeEvent");
 			foreach (var rawSubscriber in Subscribers)
 			{
-				// The target method must match EventProfile exactly, or CreateDelegate throws.
-				e.AddEventHandler(this, Delegate.CreateDelegate(e.EventHandlerType, rawSubscriber.Target, rawSubscriber.Method));
+				// Only a method that matches EventProfile exactly is copied.
+				if (rawSubscriber.Method != null)
+				{
+					e.AddEventHandler(this, Delegate.CreateDelegate(e.EventHandlerType, rawSubscriber.Target, rawSubscriber.Method));
+				}
 			}
 		}
 
@@ -173,6 +181,11 @@ namespace ScriptingLibrary.Events
 			object target;
 			for (int i = 0; i < GetPersistentEventCount(); i++)
 			{
+				// A listener that is off or has lost its target is not copied.
+				if (GetPersistentListenerState(i) == UnityEventCallState.Off || GetPersistentTarget(i) == null)
+				{
+					continue;
+				}
 				target = GetPersistentTarget(i);
 				temp.Add(new RawSubscriberInfo()
 				{
@@ -188,7 +201,10 @@ namespace ScriptingLibrary.Events
 			var e = GetType().GetEvent("RuntimeEvent");
 			foreach (var rawSubscriber in Subscribers)
 			{
-				e.AddEventHandler(this, Delegate.CreateDelegate(e.EventHandlerType, rawSubscriber.Target, rawSubscriber.Method));
+				if (rawSubscriber.Method != null)
+				{
+					e.AddEventHandler(this, Delegate.CreateDelegate(e.EventHandlerType, rawSubscriber.Target, rawSubscriber.Method));
+				}
 			}
 		}
 
@@ -261,6 +277,11 @@ namespace ScriptingLibrary.Events
 			object target;
 			for (int i = 0; i < GetPersistentEventCount(); i++)
 			{
+				// A listener that is off or has lost its target is not copied.
+				if (GetPersistentListenerState(i) == UnityEventCallState.Off || GetPersistentTarget(i) == null)
+				{
+					continue;
+				}
 				target = GetPersistentTarget(i);
 				temp.Add(new RawSubscriberInfo()
 				{
@@ -276,7 +297,10 @@ namespace ScriptingLibrary.Events
 			var e = GetType().GetEvent("RuntimeEvent");
 			foreach (var rawSubscriber in Subscribers)
 			{
-				e.AddEventHandler(this, Delegate.CreateDelegate(e.EventHandlerType, rawSubscriber.Target, rawSubscriber.Method));
+				if (rawSubscriber.Method != null)
+				{
+					e.AddEventHandler(this, Delegate.CreateDelegate(e.EventHandlerType, rawSubscriber.Target, rawSubscriber.Method));
+				}
 			}
 		}
 
@@ -348,6 +372,11 @@ namespace ScriptingLibrary.Events
 			object target;
 			for (int i = 0; i < GetPersistentEventCount(); i++)
 			{
+				// A listener that is off or has lost its target is not copied.
+				if (GetPersistentListenerState(i) == UnityEventCallState.Off || GetPersistentTarget(i) == null)
+				{
+					continue;
+				}
 				target = GetPersistentTarget(i);
 				temp.Add(new RawSubscriberInfo()
 				{
@@ -363,7 +392,10 @@ namespace ScriptingLibrary.Events
 			var e = GetType().GetEvent("RuntimeEvent");
 			foreach (var rawSubscriber in Subscribers)
 			{
-				e.AddEventHandler(this, Delegate.CreateDelegate(e.EventHandlerType, rawSubscriber.Target, rawSubscriber.Method));
+				if (rawSubscriber.Method != null)
+				{
+					e.AddEventHandler(this, Delegate.CreateDelegate(e.EventHandlerType, rawSubscriber.Target, rawSubscriber.Method));
+				}
 			}
 		}
 

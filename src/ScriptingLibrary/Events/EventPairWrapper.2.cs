@@ -45,9 +45,11 @@ namespace ScriptingLibrary.Events {
             List<RawSubscriberInfo> result = new List<RawSubscriberInfo>();
 
             for (int i = 0; i < GetPersistentEventCount(); i++) {
+                // A listener that is off or has lost its target is not copied.
+                if (GetPersistentListenerState(i) == UnityEventCallState.Off || GetPersistentTarget(i) == null) { continue; }
                 object target = GetPersistentTarget(i);
                 // This looks for a method taking exactly one T. A mismatch yields a null method,
-                // and CreateDelegate then throws.
+                // and the listener is not copied.
                 result.Add(new RawSubscriberInfo {Target = target, Method = GetValidMethodInfo(target, GetPersistentMethodName(i), new Type[] { typeof(T) })});
             }
             return result;
@@ -59,7 +61,7 @@ namespace ScriptingLibrary.Events {
             EventInfo evt = GetType().GetEvent("RuntimeEvent");
 
             foreach ( RawSubscriberInfo SubscriberInfo in Subscribers ) {
-                evt.AddEventHandler(this, Delegate.CreateDelegate(evt.EventHandlerType, SubscriberInfo.Target, SubscriberInfo.Method));
+                if (SubscriberInfo.Method != null) { evt.AddEventHandler(this, Delegate.CreateDelegate(evt.EventHandlerType, SubscriberInfo.Target, SubscriberInfo.Method)); }
             }
         }
 
@@ -67,8 +69,6 @@ namespace ScriptingLibrary.Events {
             // A second call returns null, so only the first caller can raise the event.
             if( isSetup ) { return null; }
 
-            // This is assigned before copying, so a throw during copying still marks this instance
-            // as set up.
             this.Broadcaster = Broadcaster;
             CopySubscribers(GetRawInspectorSubscribers());
 

@@ -44,9 +44,11 @@ namespace ScriptingLibrary.Events {
             List<RawSubscriberInfo> result = new List<RawSubscriberInfo>();
 
             for (int i = 0; i < GetPersistentEventCount(); i++) {
+                // A listener that is off or has lost its target is not copied.
+                if (GetPersistentListenerState(i) == UnityEventCallState.Off || GetPersistentTarget(i) == null) { continue; }
                 object target = GetPersistentTarget(i);
-                // The parameters must be exactly (T0, T1) in that order. A null method makes
-                // CreateDelegate throw.
+                // The parameters must be exactly (T0, T1) in that order. A listener with a null
+                // method is not copied.
                 result.Add(new RawSubscriberInfo {Target = target, Method = GetValidMethodInfo(target, GetPersistentMethodName(i), new Type[] { typeof( T0 ), typeof( T1 ) })});
             }
             return result;
@@ -58,7 +60,7 @@ namespace ScriptingLibrary.Events {
             EventInfo evt = GetType().GetEvent("RuntimeEvent");
 
             foreach ( RawSubscriberInfo SubscriberInfo in Subscribers ) {
-                evt.AddEventHandler(this, Delegate.CreateDelegate(evt.EventHandlerType, SubscriberInfo.Target, SubscriberInfo.Method));
+                if (SubscriberInfo.Method != null) { evt.AddEventHandler(this, Delegate.CreateDelegate(evt.EventHandlerType, SubscriberInfo.Target, SubscriberInfo.Method)); }
             }
         }
 

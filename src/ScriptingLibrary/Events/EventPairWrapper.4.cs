@@ -45,9 +45,11 @@ namespace ScriptingLibrary.Events {
             List<RawSubscriberInfo> result = new List<RawSubscriberInfo>();
 
             for (int i = 0; i < GetPersistentEventCount(); i++) {
+                // A listener that is off or has lost its target is not copied.
+                if (GetPersistentListenerState(i) == UnityEventCallState.Off || GetPersistentTarget(i) == null) { continue; }
                 object target = GetPersistentTarget(i);
                 // Handlers must take exactly (T0, T1, T2). Otherwise the method is null and
-                // CreateDelegate throws.
+                // the listener is not copied.
                 result.Add(new RawSubscriberInfo {Target = target, Method = GetValidMethodInfo(target, GetPersistentMethodName(i), new Type[] { typeof( T0 ), typeof( T1 ), typeof( T2 ) })});
             }
             return result;
@@ -58,7 +60,7 @@ namespace ScriptingLibrary.Events {
             EventInfo evt = GetType().GetEvent("RuntimeEvent");
 
             foreach ( RawSubscriberInfo SubscriberInfo in Subscribers ) {
-                evt.AddEventHandler(this, Delegate.CreateDelegate(evt.EventHandlerType, SubscriberInfo.Target, SubscriberInfo.Method));
+                if (SubscriberInfo.Method != null) { evt.AddEventHandler(this, Delegate.CreateDelegate(evt.EventHandlerType, SubscriberInfo.Target, SubscriberInfo.Method)); }
             }
         }
 
@@ -66,8 +68,7 @@ namespace ScriptingLibrary.Events {
             // Only the first call returns the raiser; later calls get null.
             if( isSetup ) { return null; }
 
-            // This is set before copying, so if copying throws, retries return null. Passing null
-            // keeps isSetup false, so the next call copies again.
+            // Passing null keeps isSetup false, so the next call copies again.
             this.Broadcaster = Broadcaster;
             CopySubscribers(GetRawInspectorSubscribers());
 

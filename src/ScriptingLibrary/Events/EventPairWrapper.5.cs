@@ -43,9 +43,11 @@ namespace ScriptingLibrary.Events {
             List<RawSubscriberInfo> result = new List<RawSubscriberInfo>();
 
             for (int i = 0; i < GetPersistentEventCount(); i++) {
+                // A listener that is off or has lost its target is not copied.
+                if (GetPersistentListenerState(i) == UnityEventCallState.Off || GetPersistentTarget(i) == null) { continue; }
                 object target = GetPersistentTarget(i);
                 // The method must take exactly (T0, T1, T2, T3). A mismatch gives null, and
-                // CreateDelegate throws.
+                // the listener is not copied.
                 result.Add(new RawSubscriberInfo {Target = target, Method = GetValidMethodInfo(target, GetPersistentMethodName(i), new Type[] { typeof( T0 ), typeof( T1 ), typeof( T2 ), typeof( T3 ) })});
             }
             return result;
@@ -56,7 +58,7 @@ namespace ScriptingLibrary.Events {
             EventInfo evt = GetType().GetEvent("RuntimeEvent");
 
             foreach ( RawSubscriberInfo SubscriberInfo in Subscribers ) {
-                evt.AddEventHandler(this, Delegate.CreateDelegate(evt.EventHandlerType, SubscriberInfo.Target, SubscriberInfo.Method));
+                if (SubscriberInfo.Method != null) { evt.AddEventHandler(this, Delegate.CreateDelegate(evt.EventHandlerType, SubscriberInfo.Target, SubscriberInfo.Method)); }
             }
         }
 

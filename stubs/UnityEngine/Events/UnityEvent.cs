@@ -8,6 +8,9 @@ namespace UnityEngine.Events
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
+    /// <summary>When a persistent listener is called: never (Off), or at run time.</summary>
+    public enum UnityEventCallState { Off, EditorAndRuntime, RuntimeOnly }
+
     [Serializable]
     public abstract class UnityEventBase
     {
@@ -19,6 +22,9 @@ namespace UnityEngine.Events
         public Object GetPersistentTarget(int index) { return persistent[index].Key; }
 
         public string GetPersistentMethodName(int index) { return persistent[index].Value; }
+
+        /// <summary>The listener's call state: the host adds each as the inspector does, RuntimeOnly.</summary>
+        public UnityEventCallState GetPersistentListenerState(int index) { return UnityEventCallState.RuntimeOnly; }
 
         /// <summary>The instance method of that name taking exactly those argument types, on the object's class or a base class; null if none.</summary>
         public static MethodInfo GetValidMethodInfo(object obj, string functionName, Type[] argumentTypes)
