@@ -16,9 +16,8 @@ namespace ScriptingLibrary
             T newInstance = (T)Activator.CreateInstance(GetType());
 
             //For each field in this instance/newInstance...
-            FieldInfo[] NewFields = typeof(T).GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
-            // Idx pairs fields of the runtime type with those of typeof(T) by position; this
-            // assumes both reflection calls return the same fields in the same order.
+            FieldInfo[] NewFields = GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance);
+            // Idx pairs each field of the runtime type with itself in NewFields.
             int Idx = 0;
             foreach (FieldInfo field in GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.Instance))
             {
@@ -56,8 +55,8 @@ namespace ScriptingLibrary
                         IList listNew = (IList)NewFields[Idx].GetValue(newInstance);
                         foreach (object Obj in enums)
                         {
-                            // A null element would throw here on GetType().
-                            t = Obj.GetType().GetInterface(typeof(ICloneable).ToString(), true);
+                            // A null element stays null.
+                            t = Obj != null ? Obj.GetType().GetInterface(typeof(ICloneable).ToString(), true) : null;
                             if (t != null)
                             {
                                 ICloneable InnerClone = (ICloneable)Obj;
@@ -72,7 +71,7 @@ namespace ScriptingLibrary
                         InnerEnum = 0;
                         foreach (DictionaryEntry Ent in (IDictionary)enums)
                         {
-                            t = Ent.Value.GetType().GetInterface(typeof(ICloneable).ToString(), true);
+                            t = Ent.Value != null ? Ent.Value.GetType().GetInterface(typeof(ICloneable).ToString(), true) : null;
                             if (t != null)
                             {
                                 ICloneable InnerClone = (ICloneable)Ent.Value;
