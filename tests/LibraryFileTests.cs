@@ -13,6 +13,7 @@ public class LibraryFileTests : EngineTest
     {
         var info = new SerializeToFileInfo("view.dat", "Saves", DirectoryLocations.PersistentDataPath, NestedDirectories.Developer | NestedDirectories.Project);
         Assert.Equal(Path.Combine(Folder, Path.GetFileName(Path.GetDirectoryName(Folder)), Path.GetFileName(Folder), "Saves", "view.dat"), info.AbsoluteFilepath);
+        Assert.Equal(DirectoryLocations.Absolute, FileUtility.ToDirectoryLocation(Environment.SpecialFolder.Programs));
         var file = new SerializeToFile<RectProtoBuf>(info);
         file.Save(new RectProtoBuf(new Rect(1f, 2f, 3f, 4f)));
         RectProtoBuf rect;

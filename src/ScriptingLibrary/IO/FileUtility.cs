@@ -102,7 +102,7 @@ namespace ScriptingLibrary.IO
 			switch(SpecialFolder)
 			{
 				case System.Environment.SpecialFolder.Desktop: return DirectoryLocations.Desktop;
-				case System.Environment.SpecialFolder.Programs: return DirectoryLocations.Desktop;
+				case System.Environment.SpecialFolder.Programs: return DirectoryLocations.Absolute;
 				case System.Environment.SpecialFolder.MyDocuments: return DirectoryLocations.Documents;
 				case System.Environment.SpecialFolder.Favorites: return DirectoryLocations.Favorites;
 				case System.Environment.SpecialFolder.Startup: return DirectoryLocations.Startup;
