@@ -19,6 +19,11 @@ public class LibraryHelperTests : EngineTest
         face.Target = target.gameObject;
         Host.Step();
         Near(Vector3.right, face.transform.forward);
+        face.gameObject.SetActive(false);
+        face.gameObject.SetActive(true);
+        target.position = new Vector3(0f, 5f, 10f);
+        Host.Step();
+        Near(Vector3.forward, face.transform.forward);
         face.UpdateTime = TaskByTime.UpdateTimes.LateUpdate;
         target.position = new Vector3(0f, 5f, -10f);
         Host.Step();

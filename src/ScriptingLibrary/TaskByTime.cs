@@ -80,9 +80,10 @@ namespace ScriptingLibrary
 
         #region MonoBehaviours Functions
         /// <summary>
-        /// Start this instance, started when Monobehaviour wakes up.
+        /// Start this instance, started each time the Monobehaviour is enabled, since deactivating
+        /// its object stops the coroutine.
         /// </summary>
-        private void Awake()
+        private void OnEnable()
         {
             if (RequiresCoroutine(UpdateTime))
             {
@@ -90,6 +91,14 @@ namespace ScriptingLibrary
                 // Unity calls those methods directly.
                 PostUpdatesCoroutine = StartCoroutine((DoPostUpdates()));
             }
+        }
+        /// <summary>
+        /// Stops the coroutine and clears its handle, so OnEnable and the setter can start it again.
+        /// </summary>
+        private void OnDisable()
+        {
+            if (PostUpdatesCoroutine != null) StopCoroutine(PostUpdatesCoroutine);
+            PostUpdatesCoroutine = null;
         }
         /// <summary>
         /// On Update() callback.
