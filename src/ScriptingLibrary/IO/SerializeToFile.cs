@@ -45,8 +45,9 @@ namespace ScriptingLibrary.IO
                 }
                 catch (Exception ex)
                 {
-                    // The partly written file is removed and the exception rethrown, so the caller
-                    // still sees the failure.
+                    // The partly written file is closed, as Windows cannot delete an open file, then
+                    // removed and the exception rethrown, so the caller still sees the failure.
+                    filestream.Close();
                     File.Delete(FileData.AbsoluteFilepath);
                     Debug.LogError("Error caught when saving file." + Environment.NewLine + ex.ToString());
                     throw;
