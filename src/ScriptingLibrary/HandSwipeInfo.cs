@@ -25,7 +25,7 @@ namespace ScriptingLibrary {
 
         /// <summary>
         /// Each sample's speed and direction come from the previous sample, so the first sample
-        /// after a Stop has zero speed and no direction.
+        /// after a Stop, like a second one in the same frame, has zero speed and no direction.
         /// </summary>
         public void UpdatePosition(Vector3 Position) { SwipeInfoRecent.Add(new SwipeInfo(Position, SwipeInfoRecent.Count > 0 ? SwipeInfoRecent[SwipeInfoRecent.Count - 1] : null)); }
 
@@ -86,9 +86,9 @@ namespace ScriptingLibrary {
                 this.Position = Position;
                 this.RecordedTime = Time.time;
 
-                if (LastInfo != null) {
-                    // Two samples in the same frame share Time.time, so the division gives
-                    // infinity or NaN.
+                // Two samples in the same frame share Time.time, so no speed is measured between
+                // them.
+                if (LastInfo != null && RecordedTime > LastInfo.RecordedTime) {
                     this.Speed = Vector2.Distance(Position, LastInfo.Position) / (RecordedTime - LastInfo.RecordedTime);
                     this.Direction = (LastInfo.Position - Position).normalized;
                 }

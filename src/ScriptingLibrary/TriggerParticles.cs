@@ -26,6 +26,12 @@ public class TriggerParticles : MonoBehaviour
 			if (StopTrigger != null) { StopTrigger.OnTriggerExitEvent += StopParticles; }
 		}
 
+		void OnDestroy()
+		{
+			if (StartTrigger != null) { StartTrigger.OnTriggerEnterEvent -= PlayParticles; }
+			if (StopTrigger != null) { StopTrigger.OnTriggerExitEvent -= StopParticles; }
+		}
+
 		void PlayParticles()
 		{
 			// Guards against repeated enters so Play is not restarted while already playing.
