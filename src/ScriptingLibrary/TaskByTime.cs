@@ -85,7 +85,7 @@ namespace ScriptingLibrary
         /// </summary>
         private void OnEnable()
         {
-            if (RequiresCoroutine(UpdateTime))
+            if (RequiresCoroutine(UpdateTime) && PostUpdatesCoroutine == null)
             {
                 // Callback timings (Update, LateUpdate, FixedUpdate) need no coroutine, because
                 // Unity calls those methods directly.
