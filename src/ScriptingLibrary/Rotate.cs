@@ -47,7 +47,7 @@ namespace ScriptingLibrary
 
 		void LateUpdate()
 		{
-			// if we are locked to the target, rotate according to the same rotation.
+			// if we are independent of the target (our parent), undo its rotation.
 			if (IndependentOfTarget && Target != null)
 			{
 				// Euler differences can jump by about 360 when an angle wraps, giving one large
