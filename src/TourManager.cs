@@ -87,7 +87,8 @@ public class TourManager : MonoBehaviour
     bool beginInspecting = true;
 
     float speed = 0;
-    while (!homeGUI.selected)
+    // Home selected during a trip between objects ends the tour once the trip brings the next one.
+    while (!homeGUI.selected || currentTourObject == null)
     {
       if (currentTourObject != null)
       {

@@ -153,6 +153,19 @@ public class RoomTests : EngineTest
         room.Look("Sun");
         room.Wait(3f);
         Assert.InRange(HeadingOff(room, moon), 0f, 1f);
+
+        // Back at the Earth, the trip to the Moon taken while the home fades in; the home selected
+        // during it ends the tour once it lands.
+        room.Look("To Earth");
+        room.Tap();
+        room.Wait(1f);
+        while (Alpha("Home") == 0f) { Host.Step(); }
+        room.Look("To Moon");
+        room.Tap();
+        room.Wait(0.3f);
+        Home(room, 7f);
+        Assert.False(SelectableTour.tourInProgress);
+        Assert.Equal(Vector3.zero, player.position);
     }
 
     [Fact]
