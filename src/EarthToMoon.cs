@@ -19,6 +19,7 @@ public class EarthToMoon : MonoBehaviour
     public AnimationCurve travelAnimation;    
     HoverSelector hoverSelector;
     public Type type;
+    bool isTravelling;
 
     void Awake()
     {
@@ -52,8 +53,10 @@ public class EarthToMoon : MonoBehaviour
 
     void GoToDestination()
     {        
-        if (Select.instance.GetLastHit().transform == transform)
+        // A trip already under way ignores further selections of its marker.
+        if (!isTravelling && Select.instance.GetLastHit().transform == transform)
         {
+            isTravelling = true;
             // Clears the tour object for the trip; it is set to the destination on arrival.
             GameManager.instance.tourManager.SetTourObject(null);
             StartCoroutine(TravelToDestination());
@@ -124,5 +127,6 @@ public class EarthToMoon : MonoBehaviour
         }
 
         GameManager.instance.tourManager.SetTourObject(endTransform.gameObject);
+        isTravelling = false;
     }
 }

@@ -146,7 +146,13 @@ public class RoomTests : EngineTest
         Assert.Equal(1f, Alpha("Earth Panel"));
         room.Look("To Moon");
         room.Tap();
-        room.Wait(6f);
+        room.Wait(0.5f);
+        // Selected again on the way, the marker starts no second trip to pull the player about.
+        room.Look("To Moon");
+        room.Tap();
+        float jump = 0f;
+        for (int i = 0; i < 330; i++) { Vector3 was = player.position; Host.Step(); jump = Mathf.Max(jump, Vector3.Distance(was, player.position)); }
+        Assert.InRange(jump, 0f, 0.2f);
         Assert.Equal(0f, Alpha("Earth Panel"));
         Assert.Equal(1f, Alpha("Moon Panel"));
         Assert.Equal(1f, Alpha("Home"));
