@@ -91,10 +91,10 @@ public class SelectableModel : Collectable
     {
         modelSpotlight.gameObject.SetActive(isCollectable);        
 
-        // Stays true only if every collectable under infographicParent has a nonzero PlayerPrefs
-        // value; a missing key reads 0.
+        // Stays true only if every collectable under infographicParent, if there is one, has a
+        // nonzero PlayerPrefs value; a missing key reads 0.
         bool a = true;
-        foreach (var collectable in infographicParent.GetComponentsInChildren<Collectable>())
+        foreach (var collectable in infographicParent ? infographicParent.GetComponentsInChildren<Collectable>() : new Collectable[0])
         {
             if (PlayerPrefs.GetInt(collectable.GetName()) == 0)
             {

@@ -239,6 +239,10 @@ public class RoomTests : EngineTest
         Assert.Equal(new Color(0.1f, 0.1f, 0.1f, 0.1f), Emission("Venus"));
         Assert.Equal(Color.blue, Find("Mars Info 2").GetComponent<Image>().color);
         Assert.True(Find("Model").GetComponent<SelectableModel>().modelSpotlight.gameObject.activeSelf);
+        // A model without an info panel is lit too.
+        var flags = Find("Flag Model").GetComponent<SelectableModel>();
+        flags.SetCollectable(true);
+        Assert.True(flags.modelSpotlight.gameObject.activeSelf);
         Vector3 marsFacing = mars.forward, venusFacing = venus.forward;
         room.Wait(0.5f);
         Assert.Equal(15f, Vector3.Angle(marsFacing, mars.forward), 1);
