@@ -26,6 +26,12 @@ public class CollectableManager : MonoBehaviour
     private void OnEnable()
     {
         Select.OnSelectPass += CheckCollectables;
+
+        // Start subscribes the hover selector the first time; this covers each later enable.
+        if (hoverSelector)
+        {
+            hoverSelector.OnSelectEvent += CheckCollectables;
+        }
     }
 
 

@@ -223,7 +223,11 @@ public class RoomTests : EngineTest
     public void G8_CollectionProgress_IsKeptAcrossRuns_FoundPlanetsGlow_SpinOnceAllTheirIconsAreFound_AndTheFoundModelIsLit()
     {
         var room = RoomScene.Load();
-        Tour(room, "Mars");
+        // Switched off and on, the manager still records a planet selected by the gaze.
+        room.game.collectableManager.enabled = false;
+        room.game.collectableManager.enabled = true;
+        room.Look("Mars");
+        room.Wait(2f);
         room.Look("Mars Info 1");
         room.Tap();
         room.Look("Mars Info 2");
