@@ -349,16 +349,26 @@ public class SelectableObject : MonoBehaviour
     
 
     /// <summary>
-    /// The visibility source is chosen once here; a Renderer added later is not used. Unity stops
-    /// this coroutine if the object is deactivated, and it is started only here.
+    /// The visibility source is chosen once here; a Renderer added later is not used.
     /// </summary>
     protected virtual void Awake()
     {
         // Cache Reference Object
         _VisibilityType = GetComponent<Renderer>() ? VisibilityTypes.Renderer : VisibilityTypes.Collider;
+    }
 
+    /// <summary>
+    /// Unity stops this coroutine if the object is deactivated, so each enable starts it again.
+    /// </summary>
+    private void OnEnable()
+    {
         // Detection for Objects that are not rendered
         RenderCoroutine = StartCoroutine( DoNoRenderCheck() );
+    }
+
+    private void OnDisable()
+    {
+        StopCoroutine( RenderCoroutine );
     }
 
     private void Update()

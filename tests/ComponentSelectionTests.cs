@@ -59,6 +59,13 @@ public class ComponentSelectionTests : EngineTest
         Assert.Equal(new[] { PressStates.Press, PressStates.Hold, PressStates.Release }, presses);
         // Hover is sent on every frame the gaze stays, and the press as a click.
         Assert.Equal(new[] { "enter", "enter", "click", "enter", "enter", "exit" }, receiver.heard);
+        // Deactivated and activated again, the planet is still checked for visibility.
+        planet.gameObject.SetActive(false);
+        planet.gameObject.SetActive(true);
+        head.rotation = Quaternion.identity;
+        Frame(null);
+        Frame(null);
+        Assert.True(planet.isVisible);
     }
 
     [Fact]
