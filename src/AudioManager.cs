@@ -361,8 +361,7 @@ public class AudioManager
 				{
 					soundToStop.isFading = true;
 
-					// The starting volume already includes the master, yet it is multiplied by the
-					// master again in the lerp below.
+					// The starting volume already includes the master.
 					float startVolume = soundToStop.AudioSourceUnity != null ? soundToStop.AudioSourceUnity.volume : soundToStop.AudioSourceCardboard.volume;
 
 					float currentPosition = 0;
@@ -375,9 +374,9 @@ public class AudioManager
 
 						//2. Interpolate the sounds initial volume with silence, using the fade position as the interpolation value
 						if(soundToStop.AudioSourceUnity != null)
-							soundToStop.AudioSourceUnity.volume = Mathf.Lerp(startVolume * MasterSFXVolume, 0, currentPosition);
+							soundToStop.AudioSourceUnity.volume = Mathf.Lerp(startVolume, 0, currentPosition);
 						else
-							soundToStop.AudioSourceCardboard.volume = Mathf.Lerp(startVolume * MasterSFXVolume, 0, currentPosition);
+							soundToStop.AudioSourceCardboard.volume = Mathf.Lerp(startVolume, 0, currentPosition);
 
 						//3. Wait one frame
 						yield return null;

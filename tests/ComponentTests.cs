@@ -231,5 +231,11 @@ public class ComponentTests : EngineTest
         var music = audio.GetComponents<AudioSource>().Single();
         Assert.Equal("viewing", music.clip.name);
         Assert.Equal(0.35f, music.volume, 4);
+
+        // A fade-out starts from the sound's volume, which holds the master's 0.5 already.
+        sound = audio.PlaySound(AudioManager.AudioClipNameType.Select, AudioManager.AudioSourceType.Unity);
+        audio.StopSound(sound, 1f);
+        Host.Step();
+        Assert.InRange(sound.AudioSourceUnity.volume, 0.45f, 0.5f);
     }
 }
