@@ -439,9 +439,9 @@ public class ClickSelectionManager
 			{
 				SelectableHitInfo	Hovered,
 									Pressed;
-				// RaycastAll returns hits in no fixed order, so the first match found below is not
-				// always the nearest.
-				GetInteracted(Physics.RaycastAll(DeviceView.Gaze), PressState.isDown(), out Hovered, out Pressed);					
+				// RaycastAll returns hits in no fixed order, so they are sorted nearest first and the
+				// first match found below is the nearest.
+				GetInteracted(Physics.RaycastAll(DeviceView.Gaze).OrderBy(Hit => Hit.distance).ToArray(), PressState.isDown(), out Hovered, out Pressed);					
 				
 				HoveredCurrent = Hovered;
 				PressedCurrent = Pressed;
