@@ -239,6 +239,11 @@ public class AudioManager
 				if (fadeOutDuration <= 0)
 				{
 					SoundSources.Remove(soundToStop);
+					// Its play or fade coroutine would otherwise go on with the destroyed source.
+					if (soundToStop.SourceCoroutine != null)
+					{
+						StopCoroutine(soundToStop.SourceCoroutine);
+					}
 
 					if (soundToStop.AudioSourceUnity != null)
 					{
