@@ -50,7 +50,7 @@ public class CameraBlurManager : Singleton<CameraBlurManager>
             for (int a = 0; a < BlurCameras.Count; a++)
             {
                 //Remove if it is no longer being tracked
-                if (BlurCameras[a] == null)
+                if (BlurCameras[a].Cam == null)
                     BlurCameras.RemoveAt(a--);
                 else
                     SetIsBlurred(BlurCameras[a]);
@@ -71,7 +71,7 @@ public class CameraBlurManager : Singleton<CameraBlurManager>
             for (int a = 0; a < BlurCameras.Count; a++)
             {
                 //Remove if it is no longer being tracked
-                if (BlurCameras[a] == null)
+                if (BlurCameras[a].Cam == null)
                     BlurCameras.RemoveAt(a--);
                 else
                     SetBlurValue(BlurCameras[a]);
@@ -100,6 +100,8 @@ public class CameraBlurManager : Singleton<CameraBlurManager>
             SceneManager.Instance.OnSceneLoad -= SetupOnSceneChange;
 
         //Remove all components on cameras left
+        if (BlurCameraMain != null)
+            BlurCameraMain.Cleanup();
         foreach (CameraInfo Cam in BlurCameras)
             Cam.Cleanup();
     }
