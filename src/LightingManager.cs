@@ -82,15 +82,15 @@ public class LightingManager : MonoBehaviour
         Renderer[] renderers = materialSwaps[i].gameObject.GetComponentsInChildren<Renderer>();
         for (int j = 0; j < renderers.Length; ++j)
         {
-          // Assigning .material makes a per-renderer instance rather than changing the shared
-          // asset.
-          renderers[j].material = materialSwaps[i].lightingMaterial;
+          // Assigning .sharedMaterial uses the asset itself, so no per-renderer copy is made and
+          // left in the scene from edit mode.
+          renderers[j].sharedMaterial = materialSwaps[i].lightingMaterial;
         }
       }
       else
       {
         // Needs a Renderer directly on the object when isGroup is false.
-        materialSwaps[i].gameObject.GetComponent<Renderer>().material = materialSwaps[i].lightingMaterial;
+        materialSwaps[i].gameObject.GetComponent<Renderer>().sharedMaterial = materialSwaps[i].lightingMaterial;
       }
     }
   }
@@ -118,12 +118,12 @@ public class LightingManager : MonoBehaviour
         Renderer[] renderers = materialSwaps[i].gameObject.GetComponentsInChildren<Renderer>();
         for (int j = 0; j < renderers.Length; ++j)
         {
-          renderers[j].material = materialSwaps[i].gameMaterial;
+          renderers[j].sharedMaterial = materialSwaps[i].gameMaterial;
         }
       }
       else
       {
-        materialSwaps[i].gameObject.GetComponent<Renderer>().material = materialSwaps[i].gameMaterial;
+        materialSwaps[i].gameObject.GetComponent<Renderer>().sharedMaterial = materialSwaps[i].gameMaterial;
       }
     }
   }
