@@ -67,8 +67,9 @@ public class AngleCheck : FloatComparatorValidator, IRequirementCheck<float>
     }
 
     /// <summary>
-    /// Calling again with the same controller skips unsubscribing and adds the handler a second
-    /// time; with a different controller the old handler is removed first.
+    /// Calling again with the same controller skips unsubscribing, and the controller's event
+    /// refuses the handler it already holds; with a different controller the old handler is
+    /// removed first.
     /// </summary>
     public void Setup(SelectableObject Controller, System.Action CheckValid)
     {

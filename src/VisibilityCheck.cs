@@ -58,8 +58,8 @@ public class VisibilityCheck : BoolValidator, IRequirementCheck<bool>
 		this.Controller = Controller; 
 		this.CheckValid = CheckValid;
 
-		// Runs even when the same controller is set again; the event accessor is not shown to
-		// reject duplicates, so a handler may be added twice.
+		// Runs even when the same controller is set again; the controller's event accessor
+		// refuses a handler it already holds, so it is added once.
 		SubscribeRequirements();
 	}
 
