@@ -23,20 +23,20 @@ public class Utils : MonoBehaviour
             renderer.enabled = status;
         }
 
-        SelectableObjectMobile[] environmentCollider = GameObject.Find("Environment").GetComponentsInChildren<SelectableObjectMobile>();
+        SelectableObjectMobile[] environmentSelectables = GameObject.Find("Environment").GetComponentsInChildren<SelectableObjectMobile>();
 
-        foreach (var collider in environmentCollider)
+        foreach (var selectable in environmentSelectables)
         {
-            collider.isSelectable = status;
+            selectable.isSelectable = status;
         }
 
         // Tour objects are made unselectable along with the environment, so no tour can be started
         // while it is hidden.
-        SelectableObjectMobile[] tourObjectRenderer = GameObject.Find("Tour Objects").GetComponentsInChildren<SelectableObjectMobile>();
+        SelectableObjectMobile[] tourObjectSelectables = GameObject.Find("Tour Objects").GetComponentsInChildren<SelectableObjectMobile>();
 
-        foreach (var renderer in tourObjectRenderer)
+        foreach (var selectable in tourObjectSelectables)
         {
-            renderer.isSelectable = status;
+            selectable.isSelectable = status;
         }
 
         // Canvases are disabled separately because the Renderer search does not cover UI canvases.
