@@ -93,16 +93,16 @@ public class SelectableModel : Collectable
 
         // Stays true only if every collectable under infographicParent, if there is one, has a
         // nonzero PlayerPrefs value; a missing key reads 0.
-        bool a = true;
+        bool allCollected = true;
         foreach (var collectable in infographicParent ? infographicParent.GetComponentsInChildren<Collectable>() : new Collectable[0])
         {
             if (PlayerPrefs.GetInt(collectable.GetName()) == 0)
             {
-                a = false;
+                allCollected = false;
                 break;  
             }
         }
-        if (a)
+        if (allCollected)
         {
         }
     }            
