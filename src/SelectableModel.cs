@@ -273,7 +273,6 @@ public class SelectableModel : Collectable
         {
             t += Time.deltaTime;
             float alpha = fadeAnimation.Evaluate(t / fadeTime);
-            float a = alpha;
             count = 0;
             for (int i = 0; i < modelRenderers.Length; ++i)
             {                
@@ -282,7 +281,7 @@ public class SelectableModel : Collectable
                 for (int j = 0; j < modelRenderers[i].materials.Length; ++j)
                 {
                     Color color = modelRenderers[i].materials[j].color;
-                    color.a = Mathf.Lerp(0.0f, alphas[count], a);
+                    color.a = Mathf.Lerp(0.0f, alphas[count], alpha);
                     modelRenderers[i].materials[j].SetColor("_Color", color);
                     ++count;
                 }
