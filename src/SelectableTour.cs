@@ -340,8 +340,6 @@ public class SelectableTour : Collectable
     /// <returns></returns>
     IEnumerator WaitForTourEnd()
     {
-        TourManager tourManager = GameManager.instance.tourManager;
-
         while (tourInProgress)
         {
             yield return 0;
