@@ -49,8 +49,7 @@ public class InfographicGUI : Collectable
 
     public override void SetCollectable(bool isCollectable)
     {
-        var color = isCollectable ? Color.blue : Color.white;
-        iconImage.color = color;
+        iconImage.color = isCollectable ? Color.blue : Color.white;
         uncolored = !isCollectable;
     }
 
