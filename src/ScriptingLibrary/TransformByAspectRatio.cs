@@ -39,8 +39,8 @@ namespace ScriptingLibrary {
 		}
 
 		private void ChangeScale(AspectRatioManager.AspectRatios AspectRatioNew, AspectRatioManager.AspectRatios AspectRatioOld) {
-			Vector3? NewPosition = SetPosition(AspectRatioNew);
-			Vector3? NewScale = SetScale(AspectRatioNew);
+			Vector3? NewPosition = GetPosition(AspectRatioNew);
+			Vector3? NewScale = GetScale(AspectRatioNew);
 
 			// Null means no aspect in the chain has a non-zero value, so the transform is left as
 			// it is.
@@ -55,28 +55,28 @@ namespace ScriptingLibrary {
 
 
 		/// <summary>
-		/// Same fallback chain as SetScale. Because zero means unset, a position of exactly (0,0,0)
+		/// Same fallback chain as GetScale. Because zero means unset, a position of exactly (0,0,0)
 		/// can never be applied.
 		/// </summary>
-		private Vector3? SetPosition(AspectRatioManager.AspectRatios AspectRatio) {
+		private Vector3? GetPosition(AspectRatioManager.AspectRatios AspectRatio) {
 			if(AspectRatio == AspectRatioManager.AspectRatios.Aspect5by4) {
-				return (Aspect5by4.LocalPosition != Vector3.zero ? Aspect5by4.LocalPosition : SetPosition(AspectRatioManager.AspectRatios.Aspect4by3));
+				return (Aspect5by4.LocalPosition != Vector3.zero ? Aspect5by4.LocalPosition : GetPosition(AspectRatioManager.AspectRatios.Aspect4by3));
 			} else if(AspectRatio == AspectRatioManager.AspectRatios.Aspect4by3) {
-				return (Aspect4by3.LocalPosition != Vector3.zero ? Aspect4by3.LocalPosition : SetPosition(AspectRatioManager.AspectRatios.Aspect16by10));
+				return (Aspect4by3.LocalPosition != Vector3.zero ? Aspect4by3.LocalPosition : GetPosition(AspectRatioManager.AspectRatios.Aspect16by10));
 			} else if(AspectRatio == AspectRatioManager.AspectRatios.Aspect16by10) {
-				return (Aspect16by10.LocalPosition != Vector3.zero ? Aspect16by10.LocalPosition : SetPosition(AspectRatioManager.AspectRatios.Aspect16by9));
+				return (Aspect16by10.LocalPosition != Vector3.zero ? Aspect16by10.LocalPosition : GetPosition(AspectRatioManager.AspectRatios.Aspect16by9));
 			} else {
 				return (Aspect16by9.LocalPosition != Vector3.zero ? Aspect16by9.LocalPosition : (Vector3?)null);
 			}
 		}
 
-		private Vector3? SetScale(AspectRatioManager.AspectRatios AspectRatio) {
+		private Vector3? GetScale(AspectRatioManager.AspectRatios AspectRatio) {
 			if(AspectRatio == AspectRatioManager.AspectRatios.Aspect5by4) {
-				return (Aspect5by4.LocalScale != Vector3.zero ? Aspect5by4.LocalScale : SetScale(AspectRatioManager.AspectRatios.Aspect4by3));
+				return (Aspect5by4.LocalScale != Vector3.zero ? Aspect5by4.LocalScale : GetScale(AspectRatioManager.AspectRatios.Aspect4by3));
 			} else if(AspectRatio == AspectRatioManager.AspectRatios.Aspect4by3) {
-				return (Aspect4by3.LocalScale != Vector3.zero ? Aspect4by3.LocalScale : SetScale(AspectRatioManager.AspectRatios.Aspect16by10));
+				return (Aspect4by3.LocalScale != Vector3.zero ? Aspect4by3.LocalScale : GetScale(AspectRatioManager.AspectRatios.Aspect16by10));
 			} else if(AspectRatio == AspectRatioManager.AspectRatios.Aspect16by10) {
-				return (Aspect16by10.LocalScale != Vector3.zero ? Aspect16by10.LocalScale : SetScale(AspectRatioManager.AspectRatios.Aspect16by9));
+				return (Aspect16by10.LocalScale != Vector3.zero ? Aspect16by10.LocalScale : GetScale(AspectRatioManager.AspectRatios.Aspect16by9));
 			} else {
 				return (Aspect16by9.LocalScale != Vector3.zero ? Aspect16by9.LocalScale : (Vector3?)null);
 			}
