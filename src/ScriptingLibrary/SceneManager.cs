@@ -140,14 +140,12 @@ namespace ScriptingLibrary
 
         public RequireInputHandling ActiveSceneInputHandling()
         {
-            RequireInputHandling input = null;
-            return input;
+            return null;
         }
 
         public Action<GUIStyle, GUIStyle> ActiveMinigameDeveloperConsole()
         {
-            Action<GUIStyle, GUIStyle> console = null;
-            return console;
+            return null;
         }
 
         public SceneInfoExtended SceneAfter(SceneInfo Scene)
