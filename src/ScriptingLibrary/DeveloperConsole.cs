@@ -37,7 +37,7 @@ namespace ScriptingLibrary {
 				}
 				FormattedString += EnumAsString[i];
 			}
-			return FormattedString.ToString();
+			return FormattedString;
 		} // AddSpacesToEnum
 		#endregion
 	} // DeveloperConsole
