@@ -9,8 +9,7 @@ namespace ScriptingLibrary {
 		
 		#region FADE VARIABLES
 		/// <summary>
-		/// The FadeToBlack and FadeFromBlack default parameters repeat these values as literals, so
-		/// a change here must be made there too.
+		/// The default fade times of FadeToBlack and FadeFromBlack.
 		/// </summary>
 		public const float FADE_TO_BLACK_TIME_DEFAULT = 1.5f;
 		public const float FADE_FROM_BLACK_TIME_DEFAULT = 5.0f;
@@ -74,11 +73,11 @@ namespace ScriptingLibrary {
 		#endregion
 		
 		#region INTERFACE
-		public void FadeToBlack(System.Action FadeComplete, float FadeTime = 1.5f) {
+		public void FadeToBlack(System.Action FadeComplete, float FadeTime = FADE_TO_BLACK_TIME_DEFAULT) {
 			StartCoroutine( DoFade(FadeComplete, FadeTime, true) );
 		}
 		
-		public void FadeFromBlack(System.Action FadeComplete, float FadeTime = 5.0f) {
+		public void FadeFromBlack(System.Action FadeComplete, float FadeTime = FADE_FROM_BLACK_TIME_DEFAULT) {
 			StartCoroutine( DoFade(FadeComplete, FadeTime, false) );
 		}
 		#endregion
