@@ -249,7 +249,7 @@ namespace ScriptingLibrary
 
         [Range(0f, 5f)]
         [SerializeField()]
-        private float _TransitionTime = 1.0f;
+        private float _TransitionTime = TRANSITION_TIME_DEFAULT;
         /// <summary>
         /// The time it takes to smoothly transition between changes in the gradient. Set to 0 to disable. Default is 1. Will not be negative number.
         /// </summary>
@@ -265,7 +265,7 @@ namespace ScriptingLibrary
         {
             get { return !Mathf.Approximately(_TransitionTime, 0f); }
             // Turning it on always resets the time to 1, dropping any custom length.
-            set { _TransitionTime = (value ? 1f : 0f); }
+            set { _TransitionTime = (value ? TRANSITION_TIME_DEFAULT : 0f); }
         }
         
         /// <summary>
