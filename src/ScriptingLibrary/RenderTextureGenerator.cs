@@ -23,7 +23,7 @@ namespace ScriptingLibrary {
         }
         private RenderTextureUpdateHandler RenderTextureUpdateCaller;
 
-        public event CommonDelegates.Texture2DHandler ReceiveRendererdTextureEvent {
+        public event CommonDelegates.Texture2DHandler ReceiveRenderedTextureEvent {
             add {
                 if (ReceiveRenderedTextureCaller == null || !System.Linq.Enumerable.Contains(ReceiveRenderedTextureCaller.GetInvocationList(), value))
                     ReceiveRenderedTextureCaller += value;
