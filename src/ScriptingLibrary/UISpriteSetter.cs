@@ -31,12 +31,12 @@ namespace ScriptingLibrary
 			get { return _Index; }
 			private set
 			{
-				int index	= _Index;
+				int previousIndex	= _Index;
 				
 				_Index		= value;
 				// The sprite is only pushed on a change within range. The index starts at -1, so the
 				// first index set, 0 included, pushes its sprite.
-				if (_Index != index && _Index >= 0 && _Index < Sprites.Count)
+				if (_Index != previousIndex && _Index >= 0 && _Index < Sprites.Count)
 					ImageComponent.sprite = Sprites[_Index];
 			}
 		}
