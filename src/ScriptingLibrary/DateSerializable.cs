@@ -105,7 +105,7 @@ namespace ScriptingLibrary
             TimeOfDay { get { return ToDateTime().TimeOfDay; } }
 
         public static DateSerializable
-            Now { get { DateSerializable DS = new DateSerializable(DateTime.Now); return DS; } }
+            Now { get { return new DateSerializable(DateTime.Now); } }
 
         public DateTime ToDateTime()
         {
