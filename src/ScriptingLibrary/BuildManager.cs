@@ -118,7 +118,7 @@ namespace ScriptingLibrary
                 if (_UpdateDownloadPercent != value)
                 {
                     _UpdateDownloadPercent = value;
-                    UpdateDownloadProgress = (int)(value * (float)UpdateDownloadTotal);
+                    UpdateDownloadProgress = (int)(value * UpdateDownloadTotal);
 
                     if (UpdateDownloadPercentCaller != null)
                         UpdateDownloadPercentCaller(value);
