@@ -48,9 +48,9 @@ namespace ScriptingLibrary {
                 // None goes to PreStart on the first fast sample, PreStart becomes Start after 0.3
                 // seconds, and later fast frames are Continue; once no sample is fast, an active
                 // swipe reports InadequateContinue.
-                SwipeStages stage = (SwipeStages)(trackedAboveSpeed ?
-                            (SwipeStage == SwipeStages.None ? (int)SwipeStages.PreStart : SwipeStage == SwipeStages.PreStart ? (Time.time - SwipeHandStartTime >= SwipeTimeRequirement ? (int)SwipeStages.Start : (int)SwipeStages.PreStart) : (int)SwipeStages.Continue) :
-                            (SwipeStage == SwipeStages.None ? (int)SwipeStages.None : (int)SwipeStages.InadequateContinue));
+                SwipeStages stage = trackedAboveSpeed ?
+                            (SwipeStage == SwipeStages.None ? SwipeStages.PreStart : SwipeStage == SwipeStages.PreStart ? (Time.time - SwipeHandStartTime >= SwipeTimeRequirement ? SwipeStages.Start : SwipeStages.PreStart) : SwipeStages.Continue) :
+                            (SwipeStage == SwipeStages.None ? SwipeStages.None : SwipeStages.InadequateContinue);
 
                 Vector2 position = SwipeInfoRecent[SwipeInfoRecent.Count - 1].Position;
                 // Direction points from the newer position back to the older one, scaled by the
