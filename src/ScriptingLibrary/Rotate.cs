@@ -19,8 +19,7 @@ namespace ScriptingLibrary
 			{
 				// Last rotation is captured only on a real change, so the next LateUpdate applies
 				// no jump.
-				bool settingTarget = _Target != value;
-				if (settingTarget)
+				if (_Target != value)
 				{
 					_Target = value;
 					if (Target != null)
